@@ -9,7 +9,6 @@ using System.Data;
 using System.Data.SqlClient;
 using DevExpress.Web.ASPxEditors;
 using DevExpress.Web.ASPxClasses;
-using DevExpress.Web.ASPxDataView;
 using System.Web.UI.WebControls.WebParts;
 using DevExpress.Web.ASPxGridView;
 using DevExpress.Web.ASPxGridView.Export;

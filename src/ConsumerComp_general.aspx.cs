@@ -9,7 +9,6 @@ using System.Web.UI.HtmlControls;
 
 using System.Data;
 using DevExpress.Web.ASPxCallbackPanel;
-using DevExpress.Web.ASPxHiddenField;
 using BusinessLogicLayer;
 
 public partial class management_ConsumerComp_general : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
@@ -136,9 +135,9 @@ public partial class management_ConsumerComp_general : System.Web.UI.Page, Syste
                 this.cmbSource.SelectedValue = ContactData[0, 18];
             }
             txtReferedBy.Text = ContactData[0, 19];
-            if (ContactData[0, 20] != "")
+            if (ContactData[0, 21] != "")
             {
-                this.cmbContactStatus.SelectedValue = ContactData[0, 20];
+                this.cmbContactStatus.SelectedValue = ContactData[0, 21];
             }
         }
         catch

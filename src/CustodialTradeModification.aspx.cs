@@ -343,7 +343,7 @@ public partial class Management_CustodialTradeModification : System.Web.UI.Page,
         string document = ExchID.Trim() + "~" + dtFor.Value.ToString() + "~" + Convert.ToInt32(Session["usersegid"].ToString()) + "~" + Session["LastCompany"].ToString() + "~" + HttpContext.Current.Session["userid"] + "~" + Session["LastSettNo"].ToString().Substring(0, 7) + "~" + Session["LastSettNo"].ToString().Substring(7, 1);
 
         string[] head = new string[2];
-        head[0] = "WhichCall|" + GenericStoreProcedure.ParamDBType.Int + "|50|MarkUnMarkCustodialFlag|" + GenericStoreProcedure.ParamType.Input;
+        head[0] = "WhichCall|" + GenericStoreProcedure.ParamDBType.Varchar + "|50|MarkUnMarkCustodialFlag|" + GenericStoreProcedure.ParamType.Input;
         head[1] = "Parameters|" + GenericStoreProcedure.ParamDBType.Varchar + "|25000|" + document + "|" + GenericStoreProcedure.ParamType.Input;
 
         oGenericStoreProcedure = new GenericStoreProcedure();

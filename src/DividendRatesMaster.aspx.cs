@@ -9,9 +9,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.SessionState;
 using System.Data.SqlClient;
 using DevExpress.Web.ASPxEditors;
-using DevExpress.Web.ASPxPanel;
-using DevExpress.Web.ASPxCallback;
-using DevExpress.Web.ASPxPopupControl;
 using DevExpress.Web.ASPxGridView;
 using DevExpress.Web.ASPxGridView.Export;
 
@@ -23,7 +20,7 @@ public partial class Management_DividendRatesMaster : System.Web.UI.Page, System
     DataSet ds = new DataSet();
     #endregion VariableDeclaration
     private GenericMethod OGM;
-    protected void Page_preinit(object sender, EventArgs e)
+    protected void Page_PreInit(object sender, EventArgs e)
     {
         string[] param = { "null" };
         OGM = new GenericMethod();

@@ -8,7 +8,6 @@ using System.Data.SqlClient;
 using System.Data;
 using DevExpress.Web;
 using DevExpress.Web.ASPxEditors;
-using EntityLayer.CommonELS;
 using BusinessLogicLayer;
 using UtilityLayer;
 using Ionic.Zip;

@@ -8,20 +8,12 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using DevExpress.Data;
 using DevExpress.Web.ASPxClasses;
-using DevExpress.Web.ASPxCallback;
 using DevExpress.Web.ASPxCallbackPanel;
-using DevExpress.Web.ASPxDataView;
 using DevExpress.Web.ASPxEditors;
 using DevExpress.Web.ASPxGridView;
 using DevExpress.Web.ASPxGridView.Export;
-using DevExpress.Web.ASPxHiddenField;
-using DevExpress.Web.ASPxHtmlEditor;
-using DevExpress.Web.ASPxPageControl;
 using DevExpress.Web.ASPxTabControl;
-using DevExpress.Web.ASPxUploadControl;
-using DevExpress.Data.Helpers;
 using System.Data.SqlClient;
 public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState, ICallbackEventHandler
 {

@@ -9,7 +9,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using DevExpress.Web.ASPxGridView;
 using DevExpress.Web.ASPxGridView.Export;
-using DevExpress.Data;
 using DevExpress.Web.ASPxEditors;
 using System.Web.SessionState;
 using DevExpress.Web.ASPxClasses;
