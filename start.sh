@@ -14,6 +14,8 @@ RUN_DIR=${RUN_DIR:-/tmp/backoffice-run}
 IMPORT_DIR=${IMPORT_DIR:-/tmp/backoffice-import}
 mkdir -p "$RUN_DIR" "$IMPORT_DIR" "$root/src/Uploads"
 chmod 1777 "$IMPORT_DIR"
+# The pages sit one folder below the site root (their code maps "../ExportFiles"): management/ is src/ itself.
+ln -sfn . "$root/src/management"
 
 stop() { [ -f "$RUN_DIR/$1.pid" ] && kill "$(cat "$RUN_DIR/$1.pid")" 2>/dev/null || true; }
 wait_port() { for _ in $(seq 1 60); do (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null && return 0; sleep 1; done; echo "port $1 did not open" >&2; return 1; }
