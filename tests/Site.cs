@@ -23,11 +23,23 @@ public class Site
     public void SignIn(string user, string password, string segment = null)
     {
         Get("Login.aspx");
-        Post(new() { ["txtUser"] = user, ["txtPassword"] = password }, button: "btnLogin");
-        if (segment != null || Html.Contains("ddlSegment"))
-        {
-            Post(segment == null ? new() : new() { ["ddlSegment"] = segment }, button: "btnEnter");
-        }
+        var fields = new Dictionary<string, string> { ["txtUserName"] = user, ["txtPassword"] = password };
+        if (segment != null) fields["ddlSegment"] = segment;
+        Post(fields, button: "btnLogin");
+    }
+
+    // The seed as db/ holds it, loaded anew once a test run.
+    static readonly Lazy<bool> seeded = new Lazy<bool>(() =>
+    {
+        var db = Path.Combine(AppContext.BaseDirectory, "../../../../db");
+        Execute("drop schema if exists dbo cascade");
+        foreach (var file in Directory.GetFiles(db, "*.sql").OrderBy(f => f)) Execute(File.ReadAllText(file));
+        return true;
+    });
+
+    public Site()
+    {
+        _ = seeded.Value;
     }
 
     public string Get(string url)
