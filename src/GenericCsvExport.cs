@@ -55,11 +55,13 @@ namespace UtilityLayer
 
         public void DownloadFile(string path, string downloadName)
         {
+            byte[] content = File.ReadAllBytes(path);
+            File.Delete(path);
             HttpResponse response = HttpContext.Current.Response;
             response.Clear();
             response.ContentType = "application/zip";
             response.AddHeader("Content-Disposition", "attachment; filename=\"" + downloadName + "\"");
-            response.BinaryWrite(File.ReadAllBytes(path));
+            response.BinaryWrite(content);
             response.End();
         }
     }

@@ -2,6 +2,8 @@ using System.Net;
 using System.Text.RegularExpressions;
 using Npgsql;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 // Drives the running site as a browser does: keeps cookies, reads a page's form fields and posts them back.
 public class Site
 {
@@ -24,8 +26,9 @@ public class Site
     {
         Get("Login.aspx");
         var fields = new Dictionary<string, string> { ["txtUserName"] = user, ["txtPassword"] = password };
-        if (segment != null) fields["ddlSegment"] = segment;
         Post(fields, button: "btnLogin");
+        // the segments are listed once the user is known: a browser user picks one and signs in again
+        if (segment != null) Post(new Dictionary<string, string> { ["txtPassword"] = password, ["ddlSegment"] = segment }, button: "btnLogin");
     }
 
     // The seed as db/ holds it, loaded anew once a test run.

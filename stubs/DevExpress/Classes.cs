@@ -2,10 +2,12 @@
 // callback arguments, the callback panel, the page control and the data-deleting arguments.
 // A DevExpress "callback" is an ordinary postback here: __doPostBack(UniqueID, argument).
 using System;
-using System.Collections;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Data;
+using System.Globalization;
+using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -14,24 +16,15 @@ namespace DevExpress.Web.ASPxClasses
 {
     public class CallbackEventArgsBase : EventArgs
     {
-        public CallbackEventArgsBase(string parameter)
-        {
-            Parameter = parameter;
-        }
-
-        public string Parameter { get; private set; }
     }
 
-    public delegate void CallbackEventHandlerBase(object source, CallbackEventArgsBase e);
-
-    // Helpers shared by the controls: client objects, postback references, data sources.
     internal static class Dx
     {
-        // Writes a script that makes window[name] a client object; e is the control's element.
-        internal static void Client(HtmlTextWriter w, string name, string id, string members)
+        // Makes window[name] a client object with those members.
+        internal static void Client(HtmlTextWriter w, string name, string members)
         {
             if (!string.IsNullOrEmpty(name))
-                w.Write("<script type=\"text/javascript\">(function(e){window['" + name + "']={" + members + "};})(document.getElementById('" + id + "'));</script>");
+                w.Write("<script type=\"text/javascript\">window['" + name + "']={" + members + "};</script>");
         }
 
         // The postback call of a control with the JavaScript expression arg as its argument.
@@ -42,25 +35,21 @@ namespace DevExpress.Web.ASPxClasses
 
         internal static Control Find(Control c, string id)
         {
-            return (c.NamingContainer != null ? c.NamingContainer.FindControl(id) : null) ?? c.Page.FindControl(id);
+            return c.NamingContainer.FindControl(id) ?? c.Page.FindControl(id);
         }
 
-        // Selects from the data source control with that id and returns the rows as a table.
+        // Selects from the data source control with that id.
         internal static DataTable Select(Control c, string id)
         {
-            IEnumerable rows = null;
-            View(c, id).Select(DataSourceSelectArguments.Empty, r => rows = r);
-            return Table(rows);
+            DataTable t = null;
+            ((IDataSource)Find(c, id)).GetView("").Select(DataSourceSelectArguments.Empty, r => t = (r as DataView)?.ToTable());
+            return t;
         }
 
-        internal static DataSourceView View(Control c, string id)
+        // A value as the text a <select> option or a row key carries ("" for null).
+        internal static string Key(object v)
         {
-            return ((IDataSource)Find(c, id)).GetView("");
-        }
-
-        internal static DataTable Table(object src)
-        {
-            return src is DataView ? ((DataView)src).ToTable() : src as DataTable;
+            return Convert.ToString(v, CultureInfo.InvariantCulture);
         }
     }
 }
@@ -74,18 +63,17 @@ namespace DevExpress.Web.ASPxCallbackPanel
     {
         public string ClientInstanceName { get; set; }
 
-        public event CallbackEventHandlerBase Callback;
+        public event EventHandler<CallbackEventArgsBase> Callback;
 
         public void RaisePostBackEvent(string eventArgument)
         {
-            if (Callback != null)
-                Callback(this, new CallbackEventArgsBase(eventArgument));
+            Callback?.Invoke(this, new CallbackEventArgsBase());
         }
 
         protected override void Render(HtmlTextWriter writer)
         {
             base.Render(writer);
-            Dx.Client(writer, ClientInstanceName, ClientID, "PerformCallback:function(a){" + Dx.Post(this, "a") + "}");
+            Dx.Client(writer, ClientInstanceName, "PerformCallback:function(a){" + Dx.Post(this, "a") + "}");
         }
     }
 }
@@ -100,47 +88,37 @@ namespace DevExpress.Web.ASPxTabControl
         public string Text { get; set; }
     }
 
-    public class TabPageCollection
+    public class TabPageCollection : List<TabPage>
     {
-        private readonly Control owner;
-
-        internal TabPageCollection(Control owner)
-        {
-            this.owner = owner;
-        }
-
         public TabPage FindByName(string name)
         {
-            foreach (Control c in owner.Controls)
-            {
-                TabPage p = c as TabPage;
-                if (p != null && p.Name == name)
-                    return p;
-            }
-            return null;
+            return Find(p => p.Name == name);
         }
     }
 
     // Tabs whose strip switches the visible tab pages in the browser; hidden tabs are not rendered.
     public class ASPxPageControl : Panel
     {
-        public TabPageCollection TabPages { get { return new TabPageCollection(this); } }
+        public TabPageCollection TabPages
+        {
+            get
+            {
+                TabPageCollection pages = new TabPageCollection();
+                pages.AddRange(Controls.OfType<TabPage>());
+                return pages;
+            }
+        }
 
         protected override void RenderContents(HtmlTextWriter writer)
         {
             writer.Write("<div class=\"dxtcStrip\">");
-            int n = 0;
-            foreach (Control c in Controls)
+            List<TabPage> shown = TabPages.FindAll(p => p.Visible);
+            for (int n = 0; n < shown.Count; n++)
             {
-                TabPage p = c as TabPage;
-                if (p != null && p.Visible)
-                {
-                    p.Attributes["data-dxtab"] = "1";
-                    if (n > 0)
-                        p.Style["display"] = "none";
-                    writer.Write("<a href=\"#\" style=\"margin-right:12px\" onclick=\"var t=this.parentNode.parentNode.querySelectorAll('div[data-dxtab]');for(var i=0;i<t.length;i++)t[i].style.display=i==" + n + "?'':'none';return false;\">" + HttpUtility.HtmlEncode(p.Text ?? p.Name) + "</a>");
-                    n++;
-                }
+                shown[n].Attributes["data-dxtab"] = "1";
+                if (n > 0)
+                    shown[n].Style["display"] = "none";
+                writer.Write("<a href=\"#\" style=\"margin-right:12px\" onclick=\"var t=this.parentNode.parentNode.querySelectorAll('div[data-dxtab]');for(var i=0;i<t.length;i++)t[i].style.display=i==" + n + "?'':'none';return false;\">" + HttpUtility.HtmlEncode(shown[n].Text ?? shown[n].Name) + "</a>");
             }
             writer.Write("</div>");
             base.RenderContents(writer);
@@ -152,10 +130,6 @@ namespace DevExpress.Web.Data
 {
     public class ASPxDataDeletingEventArgs : CancelEventArgs
     {
-        private readonly OrderedDictionary keys = new OrderedDictionary();
-
-        public OrderedDictionary Keys { get { return keys; } }
+        public OrderedDictionary Keys { get; } = new OrderedDictionary();
     }
-
-    public delegate void ASPxDataDeletingEventHandler(object sender, ASPxDataDeletingEventArgs e);
 }

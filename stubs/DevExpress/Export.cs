@@ -5,9 +5,13 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.UI;
+using DevExpress.Web.ASPxClasses;
+using PdfSharp;
 using PdfSharp.Drawing;
 using PdfSharp.Fonts;
 using PdfSharp.Pdf;
@@ -18,18 +22,14 @@ namespace DevExpress.Web.ASPxGridView.Export
     {
         public string GridViewID { get; set; }
 
-        // The captions row followed by the grid's rows as shown.
+        // The captions line followed by the grid's rows as shown.
         private List<string[]> Lines()
         {
-            ASPxGridView grid = (ASPxGridView)(NamingContainer.FindControl(GridViewID) ?? Page.FindControl(GridViewID));
-            List<GridViewDataColumn> columns = grid.Columns.FindAll(c => c.Visible && c is GridViewDataColumn).ConvertAll(c => (GridViewDataColumn)c);
-            DataView rows = grid.Rows();
-            List<string[]> lines = new List<string[]>();
-            lines.Add(columns.ConvertAll(c => c.Caption ?? c.FieldName).ToArray());
-            for (int r = 0; rows != null && r < rows.Count; r++)
-            {
-                lines.Add(columns.ConvertAll(c => grid.Format(c, rows[r])).ToArray());
-            }
+            ASPxGridView grid = (ASPxGridView)Dx.Find(this, GridViewID);
+            List<GridViewDataColumn> columns = grid.Columns.OfType<GridViewDataColumn>().Where(c => c.Visible).ToList();
+            List<string[]> lines = new List<string[]> { columns.Select(c => c.Caption ?? c.FieldName).ToArray() };
+            foreach (DataRowView r in grid.Rows())
+                lines.Add(columns.Select(c => grid.Format(c, r)).ToArray());
             return lines;
         }
 
@@ -43,87 +43,53 @@ namespace DevExpress.Web.ASPxGridView.Export
             response.End();
         }
 
+        // A text download: head, each line (given its number, 0 for the captions) as text, tail.
+        private void Send(string extension, string contentType, string head, Func<string[], int, string> line, string tail)
+        {
+            Send(extension, contentType, Encoding.UTF8.GetBytes(head + string.Concat(Lines().Select(line)) + tail));
+        }
+
         public void WriteCsvToResponse()
         {
-            StringBuilder sb = new StringBuilder();
-            foreach (string[] line in Lines())
-            {
-                sb.Append(string.Join(",", Array.ConvertAll(line, v => v.IndexOfAny(new[] { ',', '"', '\n', '\r' }) >= 0 ? "\"" + v.Replace("\"", "\"\"") + "\"" : v)) + "\r\n");
-            }
-            Send("csv", "text/csv", Encoding.UTF8.GetBytes(sb.ToString()));
+            Send("csv", "text/csv", "", (l, r) => string.Join(",", l.Select(v => v.IndexOfAny(",\"\r\n".ToCharArray()) < 0 ? v : "\"" + v.Replace("\"", "\"\"") + "\"")) + "\r\n", "");
         }
 
         public void WriteXlsToResponse()
         {
-            StringBuilder sb = new StringBuilder("<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\" /></head><body><table border=\"1\">");
-            string cell = "th";
-            foreach (string[] line in Lines())
-            {
-                sb.Append("<tr>");
-                foreach (string v in line)
-                {
-                    sb.Append("<" + cell + ">" + HttpUtility.HtmlEncode(v) + "</" + cell + ">");
-                }
-                sb.Append("</tr>");
-                cell = "td";
-            }
-            Send("xls", "application/vnd.ms-excel", Encoding.UTF8.GetBytes(sb.Append("</table></body></html>").ToString()));
+            Send("xls", "application/vnd.ms-excel", "<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\" /></head><body><table border=\"1\">",
+                (l, r) => "<tr>" + string.Concat(l.Select(v => string.Format(r == 0 ? "<th>{0}</th>" : "<td>{0}</td>", HttpUtility.HtmlEncode(v)))) + "</tr>", "</table></body></html>");
         }
 
         public void WriteRtfToResponse()
         {
-            StringBuilder sb = new StringBuilder(@"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\fs18 ");
-            List<string[]> lines = Lines();
-            for (int r = 0; r < lines.Count; r++)
-            {
-                sb.Append(@"\trowd\trgaph60");
-                for (int i = 0; i < lines[r].Length; i++)
-                {
-                    sb.Append(@"\cellx" + (i + 1) * 9000 / lines[r].Length);
-                }
-                sb.Append(@"\pard\intbl");
-                foreach (string v in lines[r])
-                {
-                    sb.Append(r == 0 ? @"\b " : " ");
-                    foreach (char ch in v)
-                    {
-                        sb.Append(ch == '\\' || ch == '{' || ch == '}' ? "\\" + ch : ch > 127 ? @"\u" + (int)ch + "?" : ch.ToString());
-                    }
-                    sb.Append(r == 0 ? @"\b0\cell" : @"\cell");
-                }
-                sb.Append("\\row\r\n");
-            }
-            Send("rtf", "application/rtf", Encoding.ASCII.GetBytes(sb.Append("}").ToString()));
+            Send("rtf", "application/rtf", @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\fs18 ",
+                (l, r) => @"\trowd\trgaph60" + string.Concat(l.Select((v, i) => @"\cellx" + (i + 1) * 9000 / l.Length)) + @"\pard\intbl"
+                    + string.Concat(l.Select(v => string.Format(r == 0 ? @"\b {0}\b0\cell" : @" {0}\cell", Regex.Replace(v, @"[\\{}]|[^\x00-\x7f]", m => m.Value[0] > 127 ? @"\u" + (int)m.Value[0] + "?" : "\\" + m.Value)))) + "\\row\r\n", "}");
         }
 
         public void WritePdfToResponse()
         {
             if (GlobalFontSettings.FontResolver == null)
-            {
                 GlobalFontSettings.FontResolver = new PdfSharp.Snippets.Font.FailsafeFontResolver();
-            }
             List<string[]> lines = Lines();
             PdfDocument document = new PdfDocument();
-            XFont font = new XFont("Arial", 8);
-            XFont bold = new XFont("Arial", 8, XFontStyleEx.Bold);
+            XFont font = new XFont("Arial", 8), bold = new XFont("Arial", 8, XFontStyleEx.Bold);
             XGraphics g = null;
-            double y = 0;
-            double height = 0;
-            for (int r = 1; r <= lines.Count; r++)
+            double y = 0, width = 0, height = 0;
+            for (int r = 0; r < lines.Count; r++)
             {
-                if (g == null || y > height - 40)
+                if (r == 0 || y > height - 40)
                 {
                     PdfPage page = document.AddPage();
-                    page.Orientation = lines[0].Length > 5 ? PdfSharp.PageOrientation.Landscape : PdfSharp.PageOrientation.Portrait;
+                    page.Orientation = lines[0].Length > 5 ? PageOrientation.Landscape : PageOrientation.Portrait;
+                    width = page.Width.Point;
                     height = page.Height.Point;
                     g = XGraphics.FromPdfPage(page);
                     y = 40;
-                    Line(g, lines[0], bold, page.Width.Point, ref y);
+                    if (r > 0)
+                        Line(g, lines[0], bold, width, ref y);
                 }
-                if (r < lines.Count)
-                {
-                    Line(g, lines[r], font, g.PageSize.Width, ref y);
-                }
+                Line(g, lines[r], r == 0 ? bold : font, width, ref y);
             }
             MemoryStream stream = new MemoryStream();
             document.Save(stream, false);
@@ -137,9 +103,7 @@ namespace DevExpress.Web.ASPxGridView.Export
             {
                 string v = line[i];
                 while (v.Length > 1 && g.MeasureString(v, font).Width > width - 4)
-                {
-                    v = v.Substring(0, v.Length - 1);
-                }
+                    v = v.Remove(v.Length - 1);
                 g.DrawString(v, font, XBrushes.Black, new XRect(40 + i * width, y, width - 4, 12), XStringFormats.TopLeft);
             }
             y += 13;

@@ -6,7 +6,9 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Data;
-using System.Text;
+using System.Data.Common;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -18,27 +20,21 @@ namespace DevExpress.Web.ASPxGridView
 {
     public enum GridViewRowType
     {
-        Header,
-        Filter,
         Data,
         InlineEdit
     }
 
-    [ParseChildren(true), PersistChildren(false)]
+    [ParseChildren(true)]
     public class GridViewColumn
     {
-        private bool visible = true;
-
         public string Caption { get; set; }
 
-        public bool Visible { get { return visible; } set { visible = value; } }
+        public bool Visible { get; set; } = true;
     }
 
     public class GridViewDataColumn : GridViewColumn
     {
         public string FieldName { get; set; }
-
-        public bool ReadOnly { get; set; }
     }
 
     public class TextEditProperties
@@ -48,10 +44,7 @@ namespace DevExpress.Web.ASPxGridView
 
     public class GridViewDataTextColumn : GridViewDataColumn
     {
-        private readonly TextEditProperties properties = new TextEditProperties();
-
-        [PersistenceMode(PersistenceMode.InnerProperty)]
-        public TextEditProperties PropertiesTextEdit { get { return properties; } }
+        public TextEditProperties PropertiesTextEdit { get; } = new TextEditProperties();
     }
 
     public class ComboBoxProperties
@@ -67,10 +60,7 @@ namespace DevExpress.Web.ASPxGridView
 
     public class GridViewDataComboBoxColumn : GridViewDataColumn
     {
-        private readonly ComboBoxProperties properties = new ComboBoxProperties();
-
-        [PersistenceMode(PersistenceMode.InnerProperty)]
-        public ComboBoxProperties PropertiesComboBox { get { return properties; } }
+        public ComboBoxProperties PropertiesComboBox { get; } = new ComboBoxProperties();
     }
 
     public class GridViewCommandColumn : GridViewColumn
@@ -86,19 +76,14 @@ namespace DevExpress.Web.ASPxGridView
     {
         // Named apart from List's int indexer, so that the markup parser still finds one "Item".
         [System.Runtime.CompilerServices.IndexerName("Column")]
-        public GridViewColumn this[string fieldName] { get { return Find(c => c is GridViewDataColumn && ((GridViewDataColumn)c).FieldName == fieldName); } }
+        public GridViewColumn this[string fieldName] { get { return Find(c => (c as GridViewDataColumn)?.FieldName == fieldName); } }
     }
 
     public class ASPxGridViewSettings
     {
-        private readonly StateBag state;
+        internal StateBag State;
 
-        internal ASPxGridViewSettings(StateBag state)
-        {
-            this.state = state;
-        }
-
-        public bool ShowFilterRow { get { return (bool?)state["sfr"] ?? false; } set { state["sfr"] = value; } }
+        public bool ShowFilterRow { get { return (bool?)State["sfr"] == true; } set { State["sfr"] = value; } }
     }
 
     public class GridViewClientSideEvents
@@ -121,22 +106,17 @@ namespace DevExpress.Web.ASPxGridView
 
         public object GetValue(string fieldName)
         {
-            return Data == null ? null : Data[fieldName];
+            return Data[fieldName];
         }
     }
 
     public class ASPxGridViewCommandButtonEventArgs : EventArgs
     {
-        private bool visible = true;
-
-        public bool Visible { get { return visible; } set { visible = value; } }
     }
 
     public class ASPxGridViewClientJSPropertiesEventArgs : EventArgs
     {
-        private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
-
-        public Dictionary<string, object> Properties { get { return properties; } }
+        public Dictionary<string, object> Properties { get; } = new Dictionary<string, object>();
     }
 
     public class ASPxGridViewEditorEventArgs : EventArgs
@@ -146,30 +126,17 @@ namespace DevExpress.Web.ASPxGridView
         public WebControl Editor { get; internal set; }
     }
 
-    public delegate void ASPxGridViewCustomCallbackEventHandler(object sender, ASPxGridViewCustomCallbackEventArgs e);
-
-    public delegate void ASPxGridViewTableRowEventHandler(object sender, ASPxGridViewTableRowEventArgs e);
-
-    public delegate void ASPxGridViewCommandButtonEventHandler(object sender, ASPxGridViewCommandButtonEventArgs e);
-
-    public delegate void ASPxGridViewClientJSPropertiesEventHandler(object sender, ASPxGridViewClientJSPropertiesEventArgs e);
-
-    public delegate void ASPxGridViewEditorEventHandler(object sender, ASPxGridViewEditorEventArgs e);
-
-    [ParseChildren(true), PersistChildren(false)]
+    [ParseChildren(true)]
     public class ASPxGridView : WebControl, IPostBackDataHandler, IPostBackEventHandler
     {
-        private readonly GridViewColumnCollection columns = new GridViewColumnCollection();
-        private readonly GridViewClientSideEvents clientSideEvents = new GridViewClientSideEvents();
-        private readonly ASPxGridViewSettings settings;
-        private readonly Dictionary<GridViewColumn, Dictionary<string, string>> comboTexts = new Dictionary<GridViewColumn, Dictionary<string, string>>();
+        private readonly Dictionary<GridViewColumn, DataTable> comboRows = new Dictionary<GridViewColumn, DataTable>();
+        private readonly ASPxGridViewClientJSPropertiesEventArgs js = new ASPxGridViewClientJSPropertiesEventArgs();
         private DataTable data;
         private bool bound, callback;
-        private ASPxGridViewClientJSPropertiesEventArgs js = new ASPxGridViewClientJSPropertiesEventArgs();
 
         public ASPxGridView() : base(HtmlTextWriterTag.Div)
         {
-            settings = new ASPxGridViewSettings(ViewState);
+            Settings.State = ViewState;
         }
 
         public string ClientInstanceName { get; set; }
@@ -182,52 +149,41 @@ namespace DevExpress.Web.ASPxGridView
 
         public string DataSourceID { get; set; }
 
-        [PersistenceMode(PersistenceMode.InnerProperty)]
-        public GridViewColumnCollection Columns { get { return columns; } }
+        public GridViewColumnCollection Columns { get; } = new GridViewColumnCollection();
 
-        [PersistenceMode(PersistenceMode.InnerProperty)]
-        public ASPxGridViewSettings Settings { get { return settings; } }
+        public ASPxGridViewSettings Settings { get; } = new ASPxGridViewSettings();
 
-        [PersistenceMode(PersistenceMode.InnerProperty)]
-        public GridViewClientSideEvents ClientSideEvents { get { return clientSideEvents; } }
+        public GridViewClientSideEvents ClientSideEvents { get; } = new GridViewClientSideEvents();
 
-        public event ASPxGridViewCustomCallbackEventHandler CustomCallback;
+        public event EventHandler<ASPxGridViewCustomCallbackEventArgs> CustomCallback;
 
-        public event ASPxDataDeletingEventHandler RowDeleting;
+        public event EventHandler<ASPxDataDeletingEventArgs> RowDeleting;
 
-        public event ASPxGridViewTableRowEventHandler HtmlRowCreated;
+        public event EventHandler<ASPxGridViewTableRowEventArgs> HtmlRowCreated;
 
-        public event ASPxGridViewCommandButtonEventHandler CommandButtonInitialize;
+        public event EventHandler<ASPxGridViewCommandButtonEventArgs> CommandButtonInitialize;
 
-        public event ASPxGridViewClientJSPropertiesEventHandler CustomJSProperties;
+        public event EventHandler<ASPxGridViewClientJSPropertiesEventArgs> CustomJSProperties;
 
-        public event ASPxGridViewEditorEventHandler CellEditorInitialize;
+        public event EventHandler<ASPxGridViewEditorEventArgs> CellEditorInitialize;
 
         public event EventHandler DataBound;
 
-        // The filter row's values as a DataView.RowFilter text; setting "" clears them.
+        // The filter row's values (contains) as a DataView.RowFilter text; setting it clears them.
         public string FilterExpression
         {
             get
             {
-                string[] values = ViewState["fv"] as string[];
-                StringBuilder sb = new StringBuilder((string)ViewState["fe"]);
-                for (int i = 0; values != null && i < values.Length && i < columns.Count; i++)
-                {
-                    GridViewDataColumn c = columns[i] as GridViewDataColumn;
-                    if (c == null || string.IsNullOrEmpty(values[i]))
-                        continue;
-                    StringBuilder v = new StringBuilder();
-                    foreach (char ch in values[i])
-                        v.Append("*%[]".IndexOf(ch) >= 0 ? "[" + ch + "]" : ch == '\'' ? "''" : ch.ToString());
-                    sb.Append((sb.Length > 0 ? " AND " : "") + "Convert([" + c.FieldName + "], 'System.String') LIKE '%" + v + "%'");
-                }
-                return sb.ToString();
+                string[] values = ViewState["fv"] as string[] ?? new string[0];
+                List<string> parts = new List<string>();
+                for (int i = 0; i < values.Length; i++)
+                    if (!string.IsNullOrEmpty(values[i]) && Columns[i] is GridViewDataColumn c)
+                        parts.Add("Convert([" + c.FieldName + "], 'System.String') LIKE '%" + Regex.Replace(values[i], @"[*%\[\]]", "[$0]").Replace("'", "''") + "%'");
+                return string.Join(" AND ", parts);
             }
             set
             {
                 ViewState["fv"] = null;
-                ViewState["fe"] = value;
             }
         }
 
@@ -238,61 +194,44 @@ namespace DevExpress.Web.ASPxGridView
 
         public override void DataBind()
         {
-            data = Dx.Table(string.IsNullOrEmpty(DataSourceID) ? DataSource : Dx.Select(this, DataSourceID));
+            data = DataSourceID == null ? ((DataView)DataSource).ToTable() : Dx.Select(this, DataSourceID);
             bound = true;
-            if (DataBound != null)
-                DataBound(this, EventArgs.Empty);
+            DataBound?.Invoke(this, EventArgs.Empty);
         }
 
         // The rows, filtered and sorted; a DataSourceID grid not bound in this request binds
-        // first (a SqlDataSource only when it has a SelectCommand).
+        // first (when its SqlDataSource has a SelectCommand).
         internal DataView Rows()
         {
-            SqlDataSource s = bound || string.IsNullOrEmpty(DataSourceID) ? null : Dx.Find(this, DataSourceID) as SqlDataSource;
-            if (!bound && !string.IsNullOrEmpty(DataSourceID) && (s == null || !string.IsNullOrEmpty(s.SelectCommand)))
+            if (!bound && DataSourceID != null && !string.IsNullOrEmpty(((SqlDataSource)Dx.Find(this, DataSourceID)).SelectCommand))
                 DataBind();
-            if (data == null)
-                return null;
-            DataView view = new DataView(data);
-            view.RowFilter = FilterExpression;
+            DataTable table = data ?? new DataTable();
             string field = (string)ViewState["sf"];
-            if (field != null && data.Columns.Contains(field))
-                view.Sort = "[" + field + "]" + ((bool?)ViewState["sd"] == true ? " DESC" : " ASC");
-            return view;
+            string sort = table.Columns.Contains(field ?? "") ? "[" + field + "]" + ((bool?)ViewState["sd"] == true ? " DESC" : "") : "";
+            return new DataView(table, FilterExpression, sort, DataViewRowState.CurrentRows);
         }
 
         // A cell's text: a combo column's text for the value, or the value in DisplayFormatString.
         internal string Format(GridViewDataColumn c, DataRowView row)
         {
             object v = row.Row.Table.Columns.Contains(c.FieldName) ? row[c.FieldName] : null;
-            GridViewDataComboBoxColumn combo = c as GridViewDataComboBoxColumn;
-            GridViewDataTextColumn text = c as GridViewDataTextColumn;
-            if (v == null || v is DBNull)
-                return "";
-            if (combo != null && !string.IsNullOrEmpty(combo.PropertiesComboBox.DataSourceID))
+            ComboBoxProperties combo = (c as GridViewDataComboBoxColumn)?.PropertiesComboBox;
+            string format = (c as GridViewDataTextColumn)?.PropertiesTextEdit.DisplayFormatString;
+            if (combo != null)
             {
-                Dictionary<string, string> texts;
-                if (!comboTexts.TryGetValue(c, out texts))
-                {
-                    comboTexts[c] = texts = new Dictionary<string, string>();
-                    foreach (DataRow r in Dx.Select(this, combo.PropertiesComboBox.DataSourceID).Rows)
-                        texts[ASPxComboBox.Key(r[combo.PropertiesComboBox.ValueField])] = Convert.ToString(r[combo.PropertiesComboBox.TextField]);
-                }
-                string t;
-                return texts.TryGetValue(ASPxComboBox.Key(v), out t) ? t : Convert.ToString(v);
+                DataTable texts;
+                if (!comboRows.TryGetValue(c, out texts))
+                    comboRows[c] = texts = Dx.Select(this, combo.DataSourceID);
+                DataRow r = texts.Select().FirstOrDefault(x => Dx.Key(x[combo.ValueField]) == Dx.Key(v));
+                v = r == null ? v : r[combo.TextField];
             }
-            string format = text == null ? null : text.PropertiesTextEdit.DisplayFormatString;
-            return string.IsNullOrEmpty(format) ? Convert.ToString(v) : string.Format(format, v);
+            return v == null || v is DBNull || string.IsNullOrEmpty(format) ? Convert.ToString(v) : string.Format(format, v);
         }
 
         public bool LoadPostData(string postDataKey, NameValueCollection postCollection)
         {
-            if (!Settings.ShowFilterRow)
-                return false;
-            string[] values = new string[columns.Count];
-            for (int i = 0; i < values.Length; i++)
-                values[i] = postCollection[UniqueID + "_F" + i];
-            ViewState["fv"] = values;
+            if (Settings.ShowFilterRow)
+                ViewState["fv"] = Enumerable.Range(0, Columns.Count).Select(i => postCollection[UniqueID + "_F" + i]).ToArray();
             return false;
         }
 
@@ -302,80 +241,69 @@ namespace DevExpress.Web.ASPxGridView
 
         public void RaisePostBackEvent(string eventArgument)
         {
-            string command = eventArgument.Split('|')[0];
-            string arg = eventArgument.Substring(Math.Min(eventArgument.Length, command.Length + 1));
+            string[] a = eventArgument.Split(new[] { '|' }, 2);
             ASPxDataDeletingEventArgs e = new ASPxDataDeletingEventArgs();
-            e.Keys[KeyFieldName ?? ""] = arg;
-            switch (command)
+            e.Keys[KeyFieldName] = a[1];
+            switch (a[0])
             {
                 case "CB":
                     callback = true;
-                    if (CustomCallback != null)
-                        CustomCallback(this, new ASPxGridViewCustomCallbackEventArgs { Parameters = arg });
+                    CustomCallback?.Invoke(this, new ASPxGridViewCustomCallbackEventArgs { Parameters = a[1] });
                     return;
                 case "S":
-                    string field = ((GridViewDataColumn)columns[int.Parse(arg)]).FieldName;
+                    string field = ((GridViewDataColumn)Columns[int.Parse(a[1])]).FieldName;
                     ViewState["sd"] = field == (string)ViewState["sf"] && (bool?)ViewState["sd"] != true;
                     ViewState["sf"] = field;
                     return;
                 case "D":
-                    if (RowDeleting != null)
-                        RowDeleting(this, e);
-                    if (e.Cancel || string.IsNullOrEmpty(DataSourceID))
-                        break;
-                    Source().Delete(e.Keys, new OrderedDictionary(), Done);
-                    bound = false;
+                    RowDeleting?.Invoke(this, e);
+                    if (!e.Cancel)
+                        Source().Delete(e.Keys, new OrderedDictionary(), Done);
                     break;
                 case "U":
                     Source().Update(e.Keys, Posted(), new OrderedDictionary(), Done);
-                    bound = false;
                     break;
                 case "I":
                     Source().Insert(Posted(), Done);
-                    bound = false;
                     break;
             }
-            ViewState["ek"] = command == "E" ? arg : null;
-            ViewState["new"] = command == "N";
+            ViewState["ek"] = a[0] == "E" ? a[1] : null;
+            ViewState["new"] = a[0] == "N";
         }
 
         // The data source's view; a SqlDataSource sends null parameter values as DBNull.
         private DataSourceView Source()
         {
-            SqlDataSource s = Dx.Find(this, DataSourceID) as SqlDataSource;
-            if (s != null)
-            {
-                s.Deleting += Nulls;
-                s.Updating += Nulls;
-                s.Inserting += Nulls;
-            }
-            return Dx.View(this, DataSourceID);
+            SqlDataSource s = (SqlDataSource)Dx.Find(this, DataSourceID);
+            s.Deleting += Nulls;
+            s.Updating += Nulls;
+            s.Inserting += Nulls;
+            return ((IDataSource)s).GetView("");
         }
 
         private static void Nulls(object sender, SqlDataSourceCommandEventArgs e)
         {
-            foreach (System.Data.Common.DbParameter p in e.Command.Parameters)
+            foreach (DbParameter p in e.Command.Parameters)
                 if (p.Value == null)
                     p.Value = DBNull.Value;
         }
 
-        private static bool Done(int affected, Exception ex)
+        // After a change through the data source the grid binds again; a failure is rethrown.
+        private bool Done(int affected, Exception ex)
         {
-            return ex == null;
+            bound = false;
+            return false;
         }
 
         // The edit row's posted values by field name ("" is null; combo values in their ValueType).
         private IOrderedDictionary Posted()
         {
             OrderedDictionary values = new OrderedDictionary();
-            for (int i = 0; i < columns.Count; i++)
+            for (int i = 0; i < Columns.Count; i++)
             {
-                GridViewDataColumn c = columns[i] as GridViewDataColumn;
-                GridViewDataComboBoxColumn combo = c as GridViewDataComboBoxColumn;
-                string v = Page.Request.Form[UniqueID + "_E" + i];
-                string type = combo == null ? null : combo.PropertiesComboBox.ValueType;
-                if (c != null && !c.ReadOnly && v != null)
-                    values[c.FieldName] = v == "" ? null : string.IsNullOrEmpty(type) ? v : Convert.ChangeType(v, Type.GetType(type));
+                string v = Page.Request.Form[UniqueID + "_E" + i], type = (Columns[i] as GridViewDataComboBoxColumn)?.PropertiesComboBox.ValueType;
+                if (Columns[i] is GridViewDataColumn c && v != null)
+                    values[c.FieldName] = v == "" ? null : type == null ? v : Convert.ChangeType(v, Type.GetType(type));
             }
             return values;
         }
@@ -383,19 +311,18 @@ namespace DevExpress.Web.ASPxGridView
         protected override void LoadViewState(object savedState)
         {
             base.LoadViewState(savedState);
-            string[] formats = ViewState["fmt"] as string[];
-            for (int i = 0; formats != null && i < formats.Length && i < columns.Count; i++)
-                if (columns[i] is GridViewDataTextColumn)
-                    ((GridViewDataTextColumn)columns[i]).PropertiesTextEdit.DisplayFormatString = formats[i];
+            string[] formats = (string[])ViewState["fmt"];
+            for (int i = 0; formats != null && i < Columns.Count; i++)
+                if (Columns[i] is GridViewDataTextColumn c)
+                    c.PropertiesTextEdit.DisplayFormatString = formats[i];
         }
 
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);
-            ViewState["fmt"] = columns.ConvertAll(c => c is GridViewDataTextColumn ? ((GridViewDataTextColumn)c).PropertiesTextEdit.DisplayFormatString : null).ToArray();
+            ViewState["fmt"] = Columns.Select(c => (c as GridViewDataTextColumn)?.PropertiesTextEdit.DisplayFormatString).ToArray();
             BuildTable();
-            if (CustomJSProperties != null)
-                CustomJSProperties(this, js);
+            CustomJSProperties?.Invoke(this, js);
         }
 
         private string Link(string text, string arg)
@@ -408,116 +335,100 @@ namespace DevExpress.Web.ASPxGridView
             return "<input type=\"text\" style=\"width:95%\" name=\"" + UniqueID + name + "\" value=\"" + HttpUtility.HtmlAttributeEncode(Convert.ToString(value)) + "\"" + events + " />";
         }
 
-        private TableRow AddRow(Table table, TableRow row, GridViewRowType type, DataRowView data)
+        // A row with one cell for each column; cells of hidden columns are hidden.
+        private TableRow AddRow(Table table, TableRow row)
         {
             table.Rows.Add(row);
-            for (int i = 0; i < columns.Count; i++)
+            foreach (GridViewColumn c in Columns)
             {
                 TableCell cell = row is TableHeaderRow ? new TableHeaderCell() : new TableCell();
-                GridViewDataColumn c = columns[i] as GridViewDataColumn;
-                GridViewCommandColumn command = columns[i] as GridViewCommandColumn;
-                string key = KeyOf(data);
-                if (!columns[i].Visible)
+                if (!c.Visible)
                     cell.Style["display"] = "none";
                 row.Cells.Add(cell);
-                if (type == GridViewRowType.InlineEdit)
-                    EditCell(cell, i, data);
-                else if (type == GridViewRowType.Data)
-                    cell.Text = c != null ? HttpUtility.HtmlEncode(Format(c, data)) : (command.ShowEditButton ? Button("Edit", "E|" + key) : "") + (command.ShowDeleteButton ? Button("Delete", "D|" + key) : "");
             }
-            if (HtmlRowCreated != null && type != GridViewRowType.Header)
-                HtmlRowCreated(this, new ASPxGridViewTableRowEventArgs { Row = row, RowType = type, Data = data });
             return row;
         }
 
-        // The table of header, filter, new/edit and data rows, as the grid's only child.
+        // The table of header, filter, new / edit and data rows, as the grid's only child.
         private void BuildTable()
         {
-            Table table = new Table();
-            table.EnableViewState = false;
-            table.GridLines = GridLines.Both;
-            table.CellPadding = 3;
-            table.Width = Unit.Percentage(100);
+            Table table = new Table { EnableViewState = false, GridLines = GridLines.Both, CellPadding = 3, Width = Unit.Percentage(100) };
             Controls.Clear();
             Controls.Add(table);
-            DataView rows = Rows();
-            TableRow header = AddRow(table, new TableHeaderRow(), GridViewRowType.Header, null);
-            TableRow filter = Settings.ShowFilterRow ? AddRow(table, new TableRow(), GridViewRowType.Filter, null) : null;
-            string[] filterValues = ViewState["fv"] as string[];
+            TableRow header = AddRow(table, new TableHeaderRow()), filter = Settings.ShowFilterRow ? AddRow(table, new TableRow()) : null;
+            string[] values = ViewState["fv"] as string[];
             string post = HttpUtility.HtmlAttributeEncode(Dx.Post(this, "'F|'"));
-            for (int i = 0; i < columns.Count; i++)
+            for (int i = 0; i < Columns.Count; i++)
             {
-                GridViewDataColumn c = columns[i] as GridViewDataColumn;
-                string caption = HttpUtility.HtmlEncode(columns[i].Caption ?? (c == null ? "" : c.FieldName));
+                GridViewDataColumn c = Columns[i] as GridViewDataColumn;
                 if (c == null)
                 {
-                    header.Cells[i].Text = caption + " " + (((GridViewCommandColumn)columns[i]).ShowNewButton ? Link("New", "N|") : "");
+                    header.Cells[i].Text = HttpUtility.HtmlEncode(Columns[i].Caption) + " " + (((GridViewCommandColumn)Columns[i]).ShowNewButton ? Link("New", "N|") : "");
                     continue;
                 }
-                string arrow = c.FieldName == (string)ViewState["sf"] ? ((bool?)ViewState["sd"] == true ? " &#9660;" : " &#9650;") : "";
-                header.Cells[i].Text = Link(caption + arrow, "S|" + i);
+                string arrow = c.FieldName != (string)ViewState["sf"] ? "" : (bool?)ViewState["sd"] == true ? " &#9660;" : " &#9650;";
+                header.Cells[i].Text = Link(HttpUtility.HtmlEncode(c.Caption ?? c.FieldName) + arrow, "S|" + i);
                 if (filter != null)
-                    filter.Cells[i].Text = Input("_F" + i, filterValues != null && i < filterValues.Length ? filterValues[i] : "", " onchange=\"" + post + "\" onkeydown=\"if(event.keyCode==13){" + post + ";return false;}\"");
+                    filter.Cells[i].Text = Input("_F" + i, values?[i], " onchange=\"" + post + "\"");
             }
             if ((bool?)ViewState["new"] == true)
-                AddRow(table, new TableRow(), GridViewRowType.InlineEdit, null);
-            for (int r = 0; rows != null && r < rows.Count; r++)
+                BodyRow(table, null, true);
+            foreach (DataRowView r in Rows())
             {
-                bool edit = KeyOf(rows[r]) == (string)ViewState["ek"];
-                AddRow(table, new TableRow(), edit ? GridViewRowType.InlineEdit : GridViewRowType.Data, rows[r]);
+                bool edit = Dx.Key(r[KeyFieldName]) == (string)ViewState["ek"];
+                TableRow row = BodyRow(table, r, edit);
+                HtmlRowCreated?.Invoke(this, new ASPxGridViewTableRowEventArgs { Row = row, RowType = edit ? GridViewRowType.InlineEdit : GridViewRowType.Data, Data = r });
             }
         }
 
-        private string KeyOf(DataRowView row)
+        // A data row, or an editing row (r null for a new one): inputs, a data-bound combo box for a
+        // combo column, Update and Cancel in the command column.
+        private TableRow BodyRow(Table table, DataRowView r, bool edit)
         {
-            return row == null || KeyFieldName == null || !row.Row.Table.Columns.Contains(KeyFieldName) ? "" : ASPxComboBox.Key(row[KeyFieldName]);
-        }
-
-        private string Button(string text, string arg)
-        {
-            ASPxGridViewCommandButtonEventArgs e = new ASPxGridViewCommandButtonEventArgs();
-            if (CommandButtonInitialize != null)
-                CommandButtonInitialize(this, e);
-            return e.Visible ? Link(text, arg) : "";
-        }
-
-        // An editing cell: an input or a data-bound combo box; Update and Cancel in the command column.
-        private void EditCell(TableCell cell, int i, DataRowView row)
-        {
-            GridViewDataColumn c = columns[i] as GridViewDataColumn;
-            GridViewDataComboBoxColumn combo = c as GridViewDataComboBoxColumn;
-            object value = row == null || c == null || !row.Row.Table.Columns.Contains(c.FieldName) ? null : row[c.FieldName];
-            if (c == null)
-                cell.Text = Link("Update", row == null ? "I|" : "U|" + KeyOf(row)) + Link("Cancel", "C|");
-            else if (c.ReadOnly)
-                cell.Text = row == null ? "" : HttpUtility.HtmlEncode(Format(c, row));
-            else if (combo == null)
-                cell.Text = Input("_E" + i, value, "");
-            else
+            TableRow row = AddRow(table, new TableRow());
+            string key = r == null ? "" : Dx.Key(r[KeyFieldName]);
+            for (int i = 0; i < Columns.Count; i++)
             {
-                ASPxComboBox editor = new ASPxComboBox();
-                editor.ID = ID + "_E" + i;
-                cell.Controls.Add(editor);
-                editor.DataSourceID = combo.PropertiesComboBox.DataSourceID;
-                editor.TextField = combo.PropertiesComboBox.TextField;
-                editor.ValueField = combo.PropertiesComboBox.ValueField;
-                editor.Value = value is DBNull ? null : value;
-                if (CellEditorInitialize != null)
-                    CellEditorInitialize(this, new ASPxGridViewEditorEventArgs { Column = c, Editor = editor });
-                editor.DataBind();
+                GridViewDataColumn c = Columns[i] as GridViewDataColumn;
+                GridViewCommandColumn command = Columns[i] as GridViewCommandColumn;
+                ComboBoxProperties combo = (c as GridViewDataComboBoxColumn)?.PropertiesComboBox;
+                if (!edit)
+                    row.Cells[i].Text = c != null ? HttpUtility.HtmlEncode(Format(c, r)) : Button(command.ShowEditButton, "Edit", "E|" + key) + Button(command.ShowDeleteButton, "Delete", "D|" + key);
+                else if (c == null)
+                    row.Cells[i].Text = Link("Update", r == null ? "I|" : "U|" + key) + Link("Cancel", "C|");
+                else if (combo == null)
+                    row.Cells[i].Text = Input("_E" + i, r?[c.FieldName], "");
+                else
+                {
+                    ASPxComboBox editor = new ASPxComboBox();
+                    editor.ID = ID + "_E" + i;
+                    row.Cells[i].Controls.Add(editor);
+                    editor.DataSourceID = combo.DataSourceID;
+                    editor.TextField = combo.TextField;
+                    editor.ValueField = combo.ValueField;
+                    editor.Value = r?[c.FieldName];
+                    CellEditorInitialize?.Invoke(this, new ASPxGridViewEditorEventArgs { Column = c, Editor = editor });
+                    editor.DataBind();
+                }
             }
+            return row;
+        }
+
+        private string Button(bool shown, string text, string arg)
+        {
+            if (shown)
+                CommandButtonInitialize?.Invoke(this, new ASPxGridViewCommandButtonEventArgs());
+            return shown ? Link(text, arg) : "";
         }
 
         protected override void Render(HtmlTextWriter writer)
         {
             base.Render(writer);
-            // A hidden field named as the grid, so that LoadPostData reads the filter row on every postback.
-            writer.Write("<input type=\"hidden\" name=\"" + UniqueID + "\" value=\"\" />");
-            StringBuilder members = new StringBuilder("PerformCallback:function(a){" + Dx.Post(this, "'CB|'+a") + "}");
-            foreach (KeyValuePair<string, object> p in js.Properties)
-                members.Append("," + p.Key + ":" + HttpUtility.JavaScriptStringEncode(Convert.ToString(p.Value), true));
-            Dx.Client(writer, ClientInstanceName, ClientID, members.ToString());
-            if (callback && !string.IsNullOrEmpty(ClientSideEvents.EndCallback))
+            // A field named as the grid, so that LoadPostData reads the filter row on every postback.
+            writer.Write("<input type=\"hidden\" name=\"" + UniqueID + "\" />");
+            Dx.Client(writer, ClientInstanceName, "PerformCallback:function(a){" + Dx.Post(this, "'CB|'+a") + "}"
+                + string.Concat(js.Properties.Select(p => "," + p.Key + ":" + HttpUtility.JavaScriptStringEncode(Convert.ToString(p.Value), true))));
+            if (callback && ClientSideEvents.EndCallback != null)
                 writer.Write("<script type=\"text/javascript\">window.addEventListener('load',function(){(" + ClientSideEvents.EndCallback + ")(window['" + ClientInstanceName + "'],{});});</script>");
         }
     }
