@@ -1,13 +1,12 @@
 #!/usr/bin/env bash
 # Starts the back office on 127.0.0.1: PostgreSQL (loads db/ into a new database), the SQL Server
 # stand-in (stubs/SqlServer), fastcgi-mono-server4 serving src/, and nginx in front of it.
-# Settings (environment, with defaults): WEB_PORT 8080, FCGI_PORT 9000, TDS_PORT 14330,
+# Settings (environment, with defaults): WEB_PORT 8080, TDS_PORT 14330,
 # PG_DB backoffice, RUN_DIR /tmp/backoffice-run, IMPORT_DIR /tmp/backoffice-import.
 # The web.config connection strings name TDS_PORT's default; change both together.
 set -euo pipefail
 root=$(cd "$(dirname "$0")" && pwd)
 WEB_PORT=${WEB_PORT:-8080}
-FCGI_PORT=${FCGI_PORT:-9000}
 TDS_PORT=${TDS_PORT:-14330}
 PG_DB=${PG_DB:-backoffice}
 RUN_DIR=${RUN_DIR:-/tmp/backoffice-run}
@@ -17,7 +16,7 @@ chmod 1777 "$IMPORT_DIR"
 # The pages sit one folder below the site root (their code maps "../ExportFiles"): management/ is src/ itself.
 ln -sfn . "$root/src/management"
 
-stop() { [ -f "$RUN_DIR/$1.pid" ] && kill "$(cat "$RUN_DIR/$1.pid")" 2>/dev/null || true; }
+stop() { local pid; pid=$(cat "$RUN_DIR/$1.pid" 2>/dev/null) && kill "$pid" 2>/dev/null && while kill -0 "$pid" 2>/dev/null; do sleep 0.2; done; true; }
 wait_port() { for _ in $(seq 1 60); do (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null && return 0; sleep 1; done; echo "port $1 did not open" >&2; return 1; }
 
 # PostgreSQL: the first cluster Debian made, whatever its version.
@@ -40,11 +39,13 @@ TDS_PORT=$TDS_PORT PG_CONN="Host=127.0.0.1;Port=$pg_port;Database=$PG_DB;Usernam
 echo $! >"$RUN_DIR/tds.pid"
 wait_port "$TDS_PORT"
 
-# Mono serving src/ over FastCGI.
+# Mono serving src/ over FastCGI, on a socket that nginx's workers may use.
 stop fcgi
-MONO_IOMAP=all nohup fastcgi-mono-server4 "/applications=/:$root/src" "/socket=tcp:127.0.0.1:$FCGI_PORT" >"$RUN_DIR/fcgi.log" 2>&1 &
+rm -f "$RUN_DIR/fcgi.sock"
+MONO_IOMAP=all nohup fastcgi-mono-server4 "/applications=/:$root/src" "/socket=unix:$RUN_DIR/fcgi.sock" >"$RUN_DIR/fcgi.log" 2>&1 &
 echo $! >"$RUN_DIR/fcgi.pid"
-wait_port "$FCGI_PORT"
+for _ in $(seq 1 60); do [ -S "$RUN_DIR/fcgi.sock" ] && break; sleep 1; done
+chmod 666 "$RUN_DIR/fcgi.sock"
 
 # nginx in front of it.
 [ -f "$RUN_DIR/nginx.pid" ] && nginx -c "$RUN_DIR/nginx.conf" -s quit 2>/dev/null || true
@@ -67,7 +68,7 @@ http {
       fastcgi_param SCRIPT_FILENAME $root/src\$fastcgi_script_name;
       fastcgi_param PATH_INFO "";
       fastcgi_read_timeout 300;
-      fastcgi_pass 127.0.0.1:$FCGI_PORT;
+      fastcgi_pass unix:$RUN_DIR/fcgi.sock;
     }
   }
 }
