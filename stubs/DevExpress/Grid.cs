@@ -320,6 +320,9 @@ namespace DevExpress.Web.ASPxGridView
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);
+            // LoadPostData reads the filter row on every postback; no field may be named as the grid, since
+            // inline handlers of the form would find that field under the grid's client name.
+            Page.RegisterRequiresPostBack(this);
             ViewState["fmt"] = Columns.Select(c => (c as GridViewDataTextColumn)?.PropertiesTextEdit.DisplayFormatString).ToArray();
             BuildTable();
             CustomJSProperties?.Invoke(this, js);
@@ -424,8 +427,6 @@ namespace DevExpress.Web.ASPxGridView
         protected override void Render(HtmlTextWriter writer)
         {
             base.Render(writer);
-            // A field named as the grid, so that LoadPostData reads the filter row on every postback.
-            writer.Write("<input type=\"hidden\" name=\"" + UniqueID + "\" />");
             Dx.Client(writer, ClientInstanceName, "PerformCallback:function(a){" + Dx.Post(this, "'CB|'+a") + "}"
                 + string.Concat(js.Properties.Select(p => "," + p.Key + ":" + HttpUtility.JavaScriptStringEncode(Convert.ToString(p.Value), true))));
             if (callback && ClientSideEvents.EndCallback != null)
