@@ -10,7 +10,7 @@ using System.Web.SessionState;
 // from a named list (list, param) or from a page's query "table$fields$where$limit$sort" (query).
 public class ListHandler : IHttpHandler, IRequiresSessionState
 {
-    const string Name = "coalesce(cnt_firstName,'')+coalesce(' '+cnt_middleName,'')+coalesce(' '+cnt_lastName,'')+' ['+coalesce(cnt_shortName,'')+']'";
+    const string Name = "coalesce(cnt_firstName,'')+coalesce(' '+nullif(cnt_middleName,''),'')+coalesce(' '+cnt_lastName,'')+' ['+coalesce(cnt_shortName,'')+']'";
 
     static string Trades(string col)
     {

@@ -1,6 +1,6 @@
 // Shared client script of the back-office pages.
 function $id(i) { return document.getElementById(i); }
-function SignOff() { window.location = 'Login.aspx'; }
+function SignOff() { window.location = '../Login.aspx'; }
 function height() { }
 
 // Picker: lines "text|id" from ListHandler.ashx shown under the box.

@@ -137,21 +137,16 @@ public class Site
         return bar >= 0 && text.Substring(0, bar).All(char.IsDigit) ? text.Substring(bar + 1 + int.Parse(text.Substring(0, bar))) : text.Substring(1);
     }
 
-    public static object Scalar(string sql, params object[] args)
-    {
-        using var conn = new NpgsqlConnection(PgConn);
-        conn.Open();
-        using var cmd = new NpgsqlCommand(sql, conn);
-        for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("p" + i, args[i]);
-        return cmd.ExecuteScalar();
-    }
+    static readonly NpgsqlDataSource Db = NpgsqlDataSource.Create(PgConn);
 
-    public static int Execute(string sql, params object[] args)
+    public static object Scalar(string sql, params object[] args) => Command(sql, args).ExecuteScalar();
+
+    public static int Execute(string sql, params object[] args) => Command(sql, args).ExecuteNonQuery();
+
+    static NpgsqlCommand Command(string sql, object[] args)
     {
-        using var conn = new NpgsqlConnection(PgConn);
-        conn.Open();
-        using var cmd = new NpgsqlCommand(sql, conn);
+        var cmd = Db.CreateCommand(sql);
         for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("p" + i, args[i]);
-        return cmd.ExecuteNonQuery();
+        return cmd;
     }
 }
