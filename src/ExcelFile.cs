@@ -14,7 +14,8 @@ public class ExcelFile
         return !string.IsNullOrEmpty(totalText) && Convert.ToString(row[0]).StartsWith(totalText);
     }
 
-    private static void Send(byte[] content, string contentType, string fileName)
+    // sends the content as a download and ends the response
+    internal static void Send(byte[] content, string contentType, string fileName)
     {
         HttpResponse response = HttpContext.Current.Response;
         response.Clear();

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Text;
-using System.Web;
 
 namespace UtilityLayer
 {
@@ -57,12 +56,7 @@ namespace UtilityLayer
         {
             byte[] content = File.ReadAllBytes(path);
             File.Delete(path);
-            HttpResponse response = HttpContext.Current.Response;
-            response.Clear();
-            response.ContentType = "application/zip";
-            response.AddHeader("Content-Disposition", "attachment; filename=\"" + downloadName + "\"");
-            response.BinaryWrite(content);
-            response.End();
+            ExcelFile.Send(content, "application/zip", downloadName);
         }
     }
 }
