@@ -54,15 +54,15 @@ public class SlabTests
     }
 
     [Theory]
-    [InlineData("1", "application/pdf", "%PDF")]
+    [InlineData("1", "application/pdf", "(999,999,999,999.00) Tj", "(Base Commission) Tj")]
     [InlineData("2", "application/vnd.ms-excel", "<td>AMT-BOTH</td>")]
     [InlineData("3", "application/rtf", "{\\rtf")]
     [InlineData("4", "text/csv", "AMT-BOTH")]
-    public void SlabsExport(string value, string type, string text)
+    public void SlabsExport(string value, string type, params string[] texts)
     {
         var site = Slabs();
         site.Post(new() { ["cmbExport"] = value }, target: "cmbExport");
         Assert.Equal(type, site.Last.Content.Headers.ContentType.MediaType);
-        Assert.Contains(text, site.Html);
+        foreach (var text in texts) Assert.Contains(text, site.Html);
     }
 }

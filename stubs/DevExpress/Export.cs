@@ -73,38 +73,47 @@ namespace DevExpress.Web.ASPxGridView.Export
                 GlobalFontSettings.FontResolver = new PdfSharp.Snippets.Font.FailsafeFontResolver();
             List<string[]> lines = Lines();
             PdfDocument document = new PdfDocument();
-            XFont font = new XFont("Arial", 8), bold = new XFont("Arial", 8, XFontStyleEx.Bold);
+            document.Options.CompressContentStreams = false;
+            XFont font = null, bold = null;
             XGraphics g = null;
-            double y = 0, width = 0, height = 0;
+            double[] widths = null;
+            double y = 0, height = 0;
             for (int r = 0; r < lines.Count; r++)
             {
                 if (r == 0 || y > height - 40)
                 {
                     PdfPage page = document.AddPage();
                     page.Orientation = lines[0].Length > 5 ? PageOrientation.Landscape : PageOrientation.Portrait;
-                    width = page.Width.Point;
                     height = page.Height.Point;
                     g = XGraphics.FromPdfPage(page);
                     y = 40;
-                    if (r > 0)
-                        Line(g, lines[0], bold, width, ref y);
+                    if (r == 0)
+                    {
+                        // Each column as wide as its widest text in bold at 8 points; where they don't fit the page, the font is made smaller.
+                        bold = new XFont("Arial", 8, XFontStyleEx.Bold);
+                        widths = lines[0].Select((c, i) => lines.Max(l => g.MeasureString(l[i], bold).Width) + 4).ToArray();
+                        double scale = Math.Min(1, (page.Width.Point - 80) / widths.Sum());
+                        widths = widths.Select(w => w * scale).ToArray();
+                        font = new XFont("Arial", 8 * scale);
+                        bold = new XFont("Arial", 8 * scale, XFontStyleEx.Bold);
+                    }
+                    else
+                        Line(g, lines[0], bold, widths, ref y);
                 }
-                Line(g, lines[r], r == 0 ? bold : font, width, ref y);
+                Line(g, lines[r], r == 0 ? bold : font, widths, ref y);
             }
             MemoryStream stream = new MemoryStream();
             document.Save(stream, false);
             Send("pdf", "application/pdf", stream.ToArray());
         }
 
-        private static void Line(XGraphics g, string[] line, XFont font, double pageWidth, ref double y)
+        private static void Line(XGraphics g, string[] line, XFont font, double[] widths, ref double y)
         {
-            double width = (pageWidth - 80) / line.Length;
+            double x = 40;
             for (int i = 0; i < line.Length; i++)
             {
-                string v = line[i];
-                while (v.Length > 1 && g.MeasureString(v, font).Width > width - 4)
-                    v = v.Remove(v.Length - 1);
-                g.DrawString(v, font, XBrushes.Black, new XRect(40 + i * width, y, width - 4, 12), XStringFormats.TopLeft);
+                g.DrawString(line[i], font, XBrushes.Black, new XPoint(x, y), XStringFormats.TopLeft);
+                x += widths[i];
             }
             y += 13;
         }
