@@ -129,8 +129,8 @@ public partial class management_frm_insurancecommissionslab : System.Web.UI.Page
                     // This is the only amount band in its term range, so neighbours are looked for
                     // by term instead. dt1_new holds a range ending below this MaxPPT, and dt2_new
                     // holds one ending above it.
-                    DataTable dt1_new = oDBEngine.GetDataTable(" Master_InsCommissionSlab ", " top 1 InsCommissionSlab_ID,InsCommissionSlab_MaxPPT,InsCommissionSlab_MinPPT ", "  InsCommissionSlab_Code='" + Code.Trim() + "' and InsCommissionSlab_Type='" + Type.Trim() + "' and InsCommissionSlab_MaxPPT<cast('" + MaxPPT.Trim() + "' as tinyint) ", " InsCommissionSlab_MaxAmount Desc ");
-                    DataTable dt2_new = oDBEngine.GetDataTable(" Master_InsCommissionSlab ", " top 1 InsCommissionSlab_ID,InsCommissionSlab_MaxPPT,InsCommissionSlab_MinPPT ", " InsCommissionSlab_Code='" + Code.Trim() + "' and InsCommissionSlab_Type='" + Type.Trim() + "' and InsCommissionSlab_MaxPPT>cast('" + MaxPPT.Trim() + "' as tinyint) ", " InsCommissionSlab_MaxAmount ");
+                    DataTable dt1_new = oDBEngine.GetDataTable(" Master_InsCommissionSlab ", " top 1 InsCommissionSlab_ID,InsCommissionSlab_MaxPPT,InsCommissionSlab_MinPPT ", "  InsCommissionSlab_Code='" + Code.Trim() + "' and InsCommissionSlab_Type='" + Type.Trim() + "' and InsCommissionSlab_MaxPPT<cast('" + MaxPPT.Trim() + "' as tinyint) ", " InsCommissionSlab_MaxPPT Desc ");
+                    DataTable dt2_new = oDBEngine.GetDataTable(" Master_InsCommissionSlab ", " top 1 InsCommissionSlab_ID,InsCommissionSlab_MaxPPT,InsCommissionSlab_MinPPT ", " InsCommissionSlab_Code='" + Code.Trim() + "' and InsCommissionSlab_Type='" + Type.Trim() + "' and InsCommissionSlab_MaxPPT>cast('" + MaxPPT.Trim() + "' as tinyint) ", " InsCommissionSlab_MinPPT ");
                     if (dt1_new.Rows.Count > 0 && dt2_new.Rows.Count > 0)
                     {
                         int delrow = oDBEngine.DeleteValue(" Master_InsCommissionSlab ", " InsCommissionSlab_ID=" + SlabID);

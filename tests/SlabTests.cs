@@ -40,6 +40,7 @@ public class SlabTests
     [InlineData("9", 1, 10, "InsCommissionSlab_MinPPT", "6")]
     [InlineData("11", 1, 12, "InsCommissionSlab_MinPPT", "1")]
     [InlineData("14", 1, 13, "InsCommissionSlab_MaxPPT", "100")]
+    [InlineData("20", 1, 21, "InsCommissionSlab_MinPPT", "11")]
     [InlineData("15", 1, 15, "InsCommissionSlab_MaxPPT", null)]
     [InlineData("1x", 0, 1, "InsCommissionSlab_MaxAmount", "50000.00")]
     public void SlabDeleteClosesGap(string id, int deleted, int other, string column, string value)
