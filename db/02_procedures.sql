@@ -24,7 +24,7 @@ create function ContactInsert(contacttype text, cnt_ucc text, cnt_salutation tex
 language plpgsql as $$
 declare pre text := coalesce(nullif(trim($29), ''), 'CF');
 begin
-  if trim($7) <> '' and exists (select 1 from tbl_master_contact c where c.cnt_shortName = trim($7)) then
+  if trim($7) <> '' and exists (select 1 from tbl_master_contact c where lower(c.cnt_shortName) = lower(trim($7))) then
     raise exception 'Code Already Exists';
   end if;
   select pre || lpad((coalesce(max(substr(c.cnt_internalId, length(pre) + 1)::int), 0) + 1)::text, 7, '0') into result

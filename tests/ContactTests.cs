@@ -69,13 +69,15 @@ public class ContactTests
         Assert.Equal("3Amit Mehta1987-03-25", Contact("BAJFIN", "cnt_contactStatus||cnt_referedBy||cnt_DOB::date"));
     }
 
-    [Fact]
-    public void CompanyCodeInUseIsRefused()
+    [Theory]
+    [InlineData("BAJFIN")]
+    [InlineData("bajfin")]
+    public void CompanyCodeInUseIsRefused(string code)
     {
         var site = Site.SignedIn();
         site.Get("management/ConsumerComp_general.aspx?id=ADD");
-        site.Post(new() { ["txtFirstName"] = "Other", ["txtCode"] = "BAJFIN" }, button: "btnSave");
+        site.Post(new() { ["txtFirstName"] = "Other", ["txtCode"] = code }, button: "btnSave");
         Assert.Contains("alert('Code Already Exists !')", site.Html);
-        Assert.Equal(1L, Site.Scalar("select count(*) from dbo.tbl_master_contact where cnt_firstName='Other' or cnt_shortName='BAJFIN'"));
+        Assert.Equal(1L, Site.Scalar("select count(*) from dbo.tbl_master_contact where cnt_firstName='Other' or upper(cnt_shortName)='BAJFIN'"));
     }
 }

@@ -45,6 +45,7 @@ public class RemoveTests
         Assert.Equal($"ExpiryPL_HO_{Day}.csv", file.Key);
         Assert.Contains("UCC002,Sunita Sharma,NIFTY,NIFTY Futures,", file.Value);
         Assert.Equal(5, Left(2));
-        Assert.Equal("Sharma Family [SHF]|1\n", s.Get("management/ListHandler.ashx?q=Sh&query=" + Uri.EscapeDataString(query.Substring(10))));
+        foreach (var q in new[] { "Sh", "sh" })
+            Assert.Equal("Sharma Family [SHF]|1\n", s.Get("management/ListHandler.ashx?q=" + q + "&query=" + Uri.EscapeDataString(query.Substring(10))));
     }
 }

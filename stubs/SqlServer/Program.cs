@@ -3,7 +3,7 @@
 // (PRELOGIN without encryption, LOGIN7, SQL batches, RPC, attention) and hands every statement to PostgreSQL.
 // Dialect rewriting, and nothing more: [name] -> name; select [distinct] top N ... -> ... limit N;
 // convert(varchar[(n)], expr, style) -> dbo.sqlconvert(expr, style) (the schema provides
-// dbo.sqlconvert(timestamp, int) returns text); convert(type, expr) -> cast(expr as type); isnull( -> coalesce(;
+// dbo.sqlconvert(timestamp, int) returns text); convert(type, expr) -> cast(expr as type); isnull( -> coalesce(; like -> ilike;
 // cast('' as <number>) -> 0; column = '' -> 0 or '1900-01-01' by the column's type; '' for a number/date argument likewise.
 // Run: dotnet SqlServer.dll [port] [pg connection string]  (or env TDS_PORT, PG_CONN).
 using System.Globalization;
@@ -533,6 +533,7 @@ class Session
         var ic = RegexOptions.IgnoreCase;
         m = Regex.Replace(m, @"\[([^\]\u0001]*)\]", "$1");
         m = Regex.Replace(m, @"\bisnull\s*\(", "coalesce(", ic);
+        m = Regex.Replace(m, @"\blike\b", "ilike", ic);
         m = ConvertFn(m);
         m = Top(m);
         string Empty(Match x, string with) => lits[int.Parse(x.Groups[1].Value)] == "''" ? with : null;
