@@ -324,7 +324,7 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
                 cmd.Parameters.AddWithValue("@Companyid", Session["LastCompany"].ToString());
                 cmd.Parameters.AddWithValue("@MasterSegment", HttpContext.Current.Session["ExchangeSegmentID"].ToString());
                 cmd.Parameters.AddWithValue("@Type", ddlType.SelectedItem.Value);
-                if (rdbClientSelected.Checked == true)
+                if (rdbClientSelected.Checked == true || (ddlGroup.SelectedItem.Value == "1" ? rdddlgrouptypeSelected.Checked || ddlgrouptype.SelectedItem.Value != "0" : rdbranchSelected.Checked))
                 {
                     cmd.Parameters.AddWithValue("@Client", HiddenField_Clients.Value.ToString().Trim());
                 }
@@ -393,14 +393,14 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
             }
         }
         pageSize = 15;
-        pagecount = (ds.Tables[0].Rows.Count) / (pageSize) + 1;
+        pagecount = (ds.Tables[0].Rows.Count - 1) / (pageSize) + 1;
         TotalPages.Value = pagecount.ToString();
         grdtrades.PageIndex = pageindex;
         CurrentPage.Value = pageindex.ToString();
         if (pageindex <= 0)
         {
             pageindex = 0;
-            ScriptManager.RegisterStartupScript(this, this.GetType(), "hide", "Disable('P');", true);
+            ScriptManager.RegisterStartupScript(this, this.GetType(), "hideP", "Disable('P');", true);
         }
         if (pageindex >= int.Parse(TotalPages.Value.ToString()))
         {
@@ -442,7 +442,7 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
                  pageindex =int.Parse(CurrentPage.Value.ToString())  - 1;
                 break;
             case "Last":
-                pageindex = int.Parse(TotalPages.Value.ToString());
+                pageindex = int.Parse(TotalPages.Value.ToString()) - 1;
                 break;
             default:
                 pageindex = int.Parse(e.CommandName.ToString());

@@ -43,7 +43,7 @@ public class TradeTests
     {
         var s = Show("1", "1");
         Assert.Equal(15, Rows(s));
-        foreach (var (link, rows) in new[] { ("lnkNext", 5), ("lnkPrev", 15), ("lnkLast", 5), ("lnkPage1", 15), ("lnkPage2", 5), ("lnkFirst", 15) })
+        foreach (var (link, rows) in new[] { ("lnkNext", 5), ("lnkPrev", 15), ("lnkLast", 5), ("lnkPrev", 15), ("lnkPage1", 15), ("lnkPage2", 5), ("lnkFirst", 15) })
         {
             s.Post(new(), target: link);
             Assert.Equal(rows, Rows(s));
@@ -66,7 +66,7 @@ public class TradeTests
     }
 
     [Fact]
-    public void J23_GroupTypesFillAndPickedTerminalsFilter()
+    public void J23_GroupTypesFillAndPickedTerminalsAndBranchesFilter()
     {
         var s = Site.SignedIn(segment: "1");
         s.Get("management/UnreconsiledTrades.aspx");
@@ -77,5 +77,6 @@ public class TradeTests
         s.Post(new() { ["ddlType"] = "1", ["te"] = "rdbterminalidSelected", ["HiddenField_TerminalId"] = picked.Substring(11) }, button: "btn_show");
         Assert.Equal(2, Rows(s));
         Assert.Contains("<td>T5003</td>", s.Html);
+        Assert.Equal(1, Rows(Show("1", "1", new() { ["br"] = "rdbranchSelected", ["HiddenField_Branch"] = "3" })));
     }
 }
