@@ -11,7 +11,8 @@ function alertstatus(s) {
     if (s == '1') alert('Custodial flag changed successfully.');
     else if (s == '2') alert('No Record Found.');
     else if (s == '3') alert('Trades of this date can not be changed.');
-    else if (s == '5') { alert('Cancelled.'); $id('divGrid').style.display = 'none'; }
+    else if (s == '5') alert('Cancelled.');
+    if (s != '1') $id('divGrid').style.display = 'none';
 }
 </script>
 </head>
