@@ -60,7 +60,8 @@ insert into Config_ScripMain (ScripMain_CID, ScripMain_GroupID, ScripMain_Compan
   (null, 2, 'COR0000001', 1, '2026-06-01', '2026-12-31');
 
 insert into Trans_DividendRates (DividendRates_ExDate, DividendRates_AssetID, DividendRates_Rate) values
-  ('2026-11-20', 101, 8.5), ('2026-10-15', 102, 18), ('2026-12-01', 104, 19.5), ('2026-08-01', 103, 3.6);
+  ('2026-11-20', 101, 8.5), ('2026-10-15', 102, 18), ('2026-12-01', 104, 19.5), ('2026-08-01', 103, 3.6),
+  ('2026-07-01', 101, 2.5);
 
 -- trades: segment = exch_internalId; settlement segments on 2026-12-11, the others today
 insert into Trans_ExchangeTrades (ExchangeTrades_CompanyID, ExchangeTrades_Segment, ExchangeTrades_TradeDate,

@@ -7,7 +7,7 @@
     <style>td[title="Click here to Change !"]::after { content: "Change"; }</style>
     <script>
         function Changestatus(id) {
-            alert('Changing dividend rate ' + id + ' is not available on this page.');
+            window.location = 'DividendRates_Change.aspx?id=' + id;
         }
     </script>
 </head>

@@ -30,6 +30,18 @@ public class MasterTests
     }
 
     [Fact]
+    public void J13a_RateChangesAndTheListShowsIt()
+    {
+        var site = Rates();
+        site.Get("management/DividendRates_Change.aspx?id=5");
+        Assert.Contains(">Reliance Industries Ltd<", site.Html);
+        site.Post(new() { ["txtRate"] = "x" }, button: "btnSave");
+        Assert.Contains("Please enter the ex-date and a numeric rate.", site.Html);
+        site.Post(new() { ["dtExDate"] = "10-07-2026", ["txtRate"] = "4.25" }, button: "btnSave");
+        Assert.Matches("10 Jul 2026</td><td>Reliance Industries Ltd \\[ RELIANCE \\]</td><td>4.25", site.Html);
+    }
+
+    [Fact]
     public void RateDeletes()
     {
         var site = Rates();
