@@ -69,10 +69,11 @@ public class ExcelFile
         XFont font = new XFont("Arial", 7, XFontStyleEx.Regular);
         XFont bold = new XFont("Arial", 7, XFontStyleEx.Bold);
         PdfDocument doc = new PdfDocument();
+        doc.Options.CompressContentStreams = false;
         doc.Info.Title = reportName;
         XGraphics gfx = null;
         double y = 0, width = 0, height = 0, margin = 30, line = 11;
-        int columns = Math.Max(1, data.Columns.Count);
+        double[] widths = new double[data.Columns.Count];
 
         Action newPage = () =>
         {
@@ -103,15 +104,11 @@ public class ExcelFile
             {
                 newPage();
             }
-            double cellWidth = (width - 2 * margin) / columns;
+            double x = margin;
             for (int i = 0; i < cells.Length; i++)
             {
-                string text = Convert.ToString(cells[i]);
-                while (text.Length > 1 && gfx.MeasureString(text, f).Width > cellWidth - 2)
-                {
-                    text = text.Substring(0, text.Length - 1);
-                }
-                gfx.DrawString(text, f, XBrushes.Black, new XRect(margin + i * cellWidth, y, cellWidth, line), XStringFormats.TopLeft);
+                gfx.DrawString(Convert.ToString(cells[i]), f, XBrushes.Black, new XPoint(x, y), XStringFormats.TopLeft);
+                x += widths[i];
             }
             y += line;
         };
@@ -121,15 +118,30 @@ public class ExcelFile
         {
             writeLine(string.Join(" ", row.ItemArray), bold);
         }
+        // each column as wide as its widest text in bold; where they don't fit the page, the font is made smaller
         object[] names = new object[data.Columns.Count];
+        double total = 0;
         for (int i = 0; i < names.Length; i++)
         {
             names[i] = data.Columns[i].ColumnName;
+            widths[i] = gfx.MeasureString(names[i].ToString(), bold).Width + 4;
+            foreach (DataRow row in data.Rows)
+            {
+                widths[i] = Math.Max(widths[i], gfx.MeasureString(Convert.ToString(row[i]), bold).Width + 4);
+            }
+            total += widths[i];
         }
-        writeCells(names, bold);
+        double scale = Math.Min(1, (width - 2 * margin) / Math.Max(1, total));
+        for (int i = 0; i < widths.Length; i++)
+        {
+            widths[i] *= scale;
+        }
+        XFont cellFont = new XFont("Arial", 7 * scale, XFontStyleEx.Regular);
+        XFont cellBold = new XFont("Arial", 7 * scale, XFontStyleEx.Bold);
+        writeCells(names, cellBold);
         foreach (DataRow row in data.Rows)
         {
-            writeCells(row.ItemArray, IsTotal(row, totalText) ? bold : font);
+            writeCells(row.ItemArray, IsTotal(row, totalText) ? cellBold : cellFont);
         }
         foreach (DataRow row in footer.Rows)
         {

@@ -54,15 +54,16 @@ public class TradeTests
     public void J22_ExportsSettlementDayTradesAsExcelAndPdf()
     {
         var s = Show("1");
-        var page = s.Html;
         s.Post(new() { ["ddlExport"] = "E" }, target: "ddlExport");
         Assert.Equal("application/vnd.ms-excel", s.Last.Content.Headers.ContentType.MediaType);
         Assert.Contains("Unreconsiled Trades For [11-Dec-2026]", s.Html);
         Assert.Contains(">1,500</td><td style=\"mso-number-format:'\\@'\">1,518.0125<", s.Html);
-        s.Html = page;
+        s = Show("1", "1");
         s.Post(new() { ["ddlExport"] = "P" }, target: "ddlExport");
         Assert.Equal("application/pdf", s.Last.Content.Headers.ContentType.MediaType);
         Assert.StartsWith("%PDF", s.Html);
+        Assert.Contains("(Rajesh Kumar Sharma) Tj", s.Html);
+        Assert.Contains("(Reliance Industries Ltd) Tj", s.Html);
     }
 
     [Fact]
