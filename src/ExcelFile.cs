@@ -131,7 +131,7 @@ public class ExcelFile
             }
             total += widths[i];
         }
-        double scale = Math.Min(1, (width - 2 * margin) / Math.Max(1, total));
+        double scale = Math.Min(1, (width - 2 * margin) / total);
         for (int i = 0; i < widths.Length; i++)
         {
             widths[i] *= scale;
