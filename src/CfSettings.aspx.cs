@@ -32,10 +32,11 @@ public partial class management_CfSettings : System.Web.UI.Page, IRequiresSessio
 
     protected void Page_Load(object sender, EventArgs e)
     {
-        // Sign-off happens in the browser; the server still runs the rest of Page_Load.
+        // Sign-off happens in the browser; the server skips the rest of Page_Load.
         if (HttpContext.Current.Session["userid"] == null)
         {
             Page.ClientScript.RegisterStartupScript(this.GetType(), "SighOff", "<script>SignOff();</script>");
+            return;
         }
 
         Page.ClientScript.RegisterStartupScript(this.GetType(), "heightL", "<script>height();</script>");

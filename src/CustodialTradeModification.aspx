@@ -34,7 +34,7 @@ function alertstatus(s) {
 <tr><td>Transaction</td><td><asp:RadioButton ID="rdbTranTypeAll" runat="server" GroupName="x" Checked="true" Text="All" /><asp:RadioButton ID="rdbTranTypeConfrmd" runat="server" GroupName="x" Text="Confirmed" /><asp:RadioButton ID="rdbTranTypeUnConfrmd" runat="server" GroupName="x" Text="Unconfirmed" /></td></tr>
 <tr><td>Sort Order</td><td><asp:RadioButton ID="rdSororder1" runat="server" GroupName="r" Checked="true" Text="1st" /><asp:RadioButton ID="rdSororder2" runat="server" GroupName="r" Text="2nd" /><asp:RadioButton ID="rdSororder3" runat="server" GroupName="r" Text="3rd" /></td></tr>
 <tr><td>Time</td><td><dxe:ASPxTextBox ID="txtfromtime" runat="server" Text="00:00:00" /> to <dxe:ASPxTextBox ID="txttotime" runat="server" Text="23:59:59" /></td></tr>
-<tr><td>Mkt Price</td><td><dxe:ASPxTextBox ID="txtmktpriceto" runat="server" Text="0.0000" /> to <dxe:ASPxTextBox ID="txtmktpricefrom" runat="server" Text="0.0000" /></td></tr>
+<tr><td>Mkt Price</td><td><dxe:ASPxTextBox ID="txtmktpricefrom" runat="server" Text="0.0000" /> to <dxe:ASPxTextBox ID="txtmktpriceto" runat="server" Text="0.0000" /></td></tr>
 </table>
 <div id="divSelection" style="display:none">
 <input type="hidden" id="cmbsearchOption" />

@@ -61,7 +61,7 @@ public partial class Management_CustodialTradeModification : System.Web.UI.Page,
 
             String TIME = "(CONVERT(VARCHAR(8), EXCHANGETRADES_TRADEENTRYTIME, 108) BETWEEN '" + txtfromtime.Value.ToString().Trim().Replace("'", "''") + "' AND '" + txttotime.Value.ToString().Trim().Replace("'", "''") + "' OR EXCHANGETRADES_TRADEENTRYTIME IS NULL)";
 
-            String mktprice = "  ExchangeTrades_UnitPrice BETWEEN '" + txtmktpriceto.Value.ToString().Trim().Replace("'", "''") + "' AND '" + txtmktpricefrom.Value.ToString().Trim().Replace("'", "''") + "'";
+            String mktprice = "  ExchangeTrades_UnitPrice BETWEEN '" + txtmktpricefrom.Value.ToString().Trim().Replace("'", "''") + "' AND '" + txtmktpriceto.Value.ToString().Trim().Replace("'", "''") + "'";
             #endregion Time and Price Criteria
 
             #region SQLCommand
@@ -211,7 +211,7 @@ public partial class Management_CustodialTradeModification : System.Web.UI.Page,
     private void tablegenerate()
     {
         ds = (DataSet)ViewState["dataset"];
-        ExchID = null;
+        ExchID = "";
         for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
         {
             ExchID = ExchID + ds.Tables[0].Rows[i]["ExchangeTradesID"].ToString().Trim() + ",";

@@ -24,6 +24,7 @@ public partial class management_Remove_ExpiryProductsPLData : System.Web.UI.Page
         if (System.Web.HttpContext.Current.Session["userid"] == null)
         {
             Page.ClientScript.RegisterStartupScript(this.GetType(), "SighOff", "<script>SignOff();</script>");
+            return;
         }
         Page.ClientScript.RegisterStartupScript(this.GetType(), "heightL", "<script>height();</script>");
         string finYearEndDt = Session["StartdateFundsPayindate"].ToString();

@@ -395,8 +395,6 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
         pageSize = 15;
         pagecount = (ds.Tables[0].Rows.Count - 1) / (pageSize) + 1;
         TotalPages.Value = pagecount.ToString();
-        grdtrades.PageIndex = pageindex;
-        CurrentPage.Value = pageindex.ToString();
         if (pageindex <= 0)
         {
             pageindex = 0;
@@ -412,6 +410,8 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
             pageindex = int.Parse(TotalPages.Value.ToString()) - 1;
             ScriptManager.RegisterStartupScript(this, this.GetType(), "hide", "Disable('N');", true);
         }
+        grdtrades.PageIndex = pageindex;
+        CurrentPage.Value = pageindex.ToString();
 
         grdtrades.DataSource = ds;
         grdtrades.DataBind();

@@ -43,14 +43,15 @@ public partial class management_frmImportNsdlACA : System.Web.UI.Page, System.We
     DBEngine oDBEngine = new DBEngine(string.Empty);
     protected void btnImport_Click(object sender, EventArgs e)
     {
+        if (Session["userid"] == null) return;
         if (FileUpload1.HasFile)
         {
             FilePath = Path.GetFullPath(FileUpload1.PostedFile.FileName);
             FileName = Path.GetFileName(FileUpload1.PostedFile.FileName);
-            UploadPath = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + FileName);
+            UploadPath = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + Guid.NewGuid());
             FileUpload1.PostedFile.SaveAs(UploadPath);
 
-            path = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], FileName);
+            path = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], Guid.NewGuid().ToString());
 
             System.IO.File.Copy(UploadPath, path, true);
             uid = Session["userid"].ToString();

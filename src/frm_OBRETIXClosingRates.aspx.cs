@@ -36,19 +36,21 @@
         protected void BtnSave_Click(object sender, EventArgs e)
         {
             string EntrExprt = string.Empty;
+            string path = string.Empty;
             oGenericMethod = new GenericMethod();
             oGenericStoreProcedure = new GenericStoreProcedure();
 
             try
             {
+                if (!OFDSelectFile.HasFile) return;
                 string strFileType = Path.GetExtension(OFDSelectFile.FileName).ToString().ToLower();
                 string FilePath = Path.GetFullPath(OFDSelectFile.PostedFile.FileName);
                 string strFileName = Path.GetFileName(OFDSelectFile.PostedFile.FileName);
-                EntrExprt = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + strFileName);
+                EntrExprt = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + Guid.NewGuid());
                 OFDSelectFile.PostedFile.SaveAs(EntrExprt);
 
                 FileInfo file = new FileInfo(EntrExprt);
-                string path = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], strFileName);
+                path = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], Guid.NewGuid().ToString());
                 FileInfo CopyfileN = new FileInfo(EntrExprt);
                 string[] strsql = new string[3];
 
@@ -103,6 +105,16 @@
                 }
             }
             catch (Exception ex)
-            { }
+            {
+                Page.ClientScript.RegisterStartupScript(this.GetType(), "JScript14", "<script language='javascript'>alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "');</script>");
+                if (File.Exists(EntrExprt))
+                {
+                    File.Delete(EntrExprt);
+                }
+                if (File.Exists(path))
+                {
+                    File.Delete(path);
+                }
+            }
         }
     }

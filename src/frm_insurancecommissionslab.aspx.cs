@@ -50,7 +50,7 @@ public partial class management_frm_insurancecommissionslab : System.Web.UI.Page
             Session["SlabType"] = Request.QueryString["SlabType"].ToString();
 
         // Any SlabType other than "P" is shown as receivable.
-        if (Session["SlabType"].ToString() == "P")
+        if (Convert.ToString(Session["SlabType"]) == "P")
             lblHeader.Text = "Payble";
         else
             lblHeader.Text = "Receivable";

@@ -27,12 +27,13 @@ public class CustodialTests
         var s = Show("1");
         Assert.Equal(20, Rows(s));
         Assert.Contains("<td>Rajesh Kumar Sharma</td><td>Reliance Industries Ltd</td><td>O1001</td><td>T5001</td>", s.Html);
+        Assert.Equal(2, Rows(Show("1", new() { ["txtmktpricefrom"] = "2000", ["txtmktpriceto"] = "3000" })));
     }
 
     [Fact]
     public void ShowAlertsNoTradesOrProcessedTrades()
     {
-        Assert.Contains("alertstatus('2');", Show("1", new() { ["txtmktpriceto"] = "1", ["txtmktpricefrom"] = "2" }).Html);
+        Assert.Contains("alertstatus('2');", Show("1", new() { ["txtmktpricefrom"] = "1", ["txtmktpriceto"] = "2" }).Html);
         Assert.Contains("alertstatus('3');", Show("3").Html);
     }
 

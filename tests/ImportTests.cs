@@ -39,5 +39,7 @@ public class ImportTests
         Assert.Equal(78650.25m, Site.Scalar("select ClosingRates_Rate from dbo.Trans_ClosingRates where ClosingRates_ProductID = 401 and ClosingRates_ModifyUser = '1'"));
         var debug = new DirectoryInfo(Path.Combine(AppContext.BaseDirectory, "../../../../src/ExportFiles/ServerDebugging")).GetFiles().Single(f => f.LastWriteTime >= started);
         Assert.StartsWith("exec Import_OBRETIXClosingRates @Module='OBRETIXClosingRates', @FilePath='", File.ReadAllText(debug.FullName));
+        s.Post(new(), button: "BtnSave", file: ("OFDSelectFile", "rates.csv", Encoding.ASCII.GetBytes("2026-13-40,GOLD,1\n")));
+        Assert.Contains("alert('date/time field value out of range", s.Html);
     }
 }
