@@ -45,7 +45,6 @@
                 if (!OFDSelectFile.HasFile) return;
                 string strFileType = Path.GetExtension(OFDSelectFile.FileName).ToString().ToLower();
                 string FilePath = Path.GetFullPath(OFDSelectFile.PostedFile.FileName);
-                string strFileName = Path.GetFileName(OFDSelectFile.PostedFile.FileName);
                 EntrExprt = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + Guid.NewGuid());
                 OFDSelectFile.PostedFile.SaveAs(EntrExprt);
 
@@ -94,19 +93,14 @@
                             }
                         }
                     }
-                    if (File.Exists(EntrExprt))
-                    {
-                        File.Delete(EntrExprt);
-                    }
-                    if (File.Exists(path))
-                    {
-                        File.Delete(path);
-                    }
                 }
             }
             catch (Exception ex)
             {
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "JScript14", "<script language='javascript'>alert('" + HttpUtility.JavaScriptStringEncode(ex.Message) + "');</script>");
+            }
+            finally
+            {
                 if (File.Exists(EntrExprt))
                 {
                     File.Delete(EntrExprt);
