@@ -53,14 +53,6 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
     }
     
     #region Page Load & Disposed
-    protected System.Web.Profile.DefaultProfile Profile
-    {
-        get { return (System.Web.Profile.DefaultProfile)this.Context.Profile; }
-    }
-    protected ASP.global_asax ApplicationInstance
-    {
-        get { return (ASP.global_asax)this.Context.ApplicationInstance; }
-    }
     //Page PreInit
     protected void Page_PreInit(object sender, EventArgs e)
     {
