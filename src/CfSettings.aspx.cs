@@ -1,6 +1,5 @@
 using System;
 using System.Configuration;
-using System.Configuration;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -101,11 +100,11 @@ public partial class management_CfSettings : System.Web.UI.Page, IRequiresSessio
         e.Cancel = true;
     }
     
-    private void GridBind(string segmentid, string cmp, string CustomerID)
+    private void GridBind(string segmentid, string cmp, string whereClause)
     {
-        // The third argument is a WHERE fragment inserted as-is, not a customer id. Style 106
-        // gives dates as day, month abbreviation and year.
-        this.CFSettingsDataSource.SelectCommand = @"Select (select exh_shortName from [tbl_master_exchange] where exh_cntId=exch_exchId)+'-'+exch_segmentId as Segment,ScripMain_ID,Convert(varchar(12),ScripMain_DateFrom,106) as ScripMain_DateFrom,Convert(varchar(12),ScripMain_DateTo,106) as ScripMain_DateTo from Config_ScripMain,tbl_master_companyExchange WHERE " + CustomerID.ToString().Trim() + @" and ScripMain_CompanyID=@CompanyID and ScripMain_SegmentID=@SegmentID and exch_internalId=@SegmentID";
+        // The WHERE fragment is inserted as-is. Style 106 gives dates as day, month abbreviation
+        // and year.
+        this.CFSettingsDataSource.SelectCommand = @"Select (select exh_shortName from [tbl_master_exchange] where exh_cntId=exch_exchId)+'-'+exch_segmentId as Segment,ScripMain_ID,Convert(varchar(12),ScripMain_DateFrom,106) as ScripMain_DateFrom,Convert(varchar(12),ScripMain_DateTo,106) as ScripMain_DateTo from Config_ScripMain,tbl_master_companyExchange WHERE " + whereClause.Trim() + @" and ScripMain_CompanyID=@CompanyID and ScripMain_SegmentID=@SegmentID and exch_internalId=@SegmentID";
         // Parameters stay on the data source between binds, so they are cleared before being added
         // again.
         this.CFSettingsDataSource.SelectParameters.Clear();
