@@ -27,10 +27,9 @@ public partial class management_Remove_ExpiryProductsPLData : System.Web.UI.Page
             return;
         }
         Page.ClientScript.RegisterStartupScript(this.GetType(), "heightL", "<script>height();</script>");
-        string finYearEndDt = Session["StartdateFundsPayindate"].ToString();
+        string startAndPayinDates = Session["StartdateFundsPayindate"].ToString();
         
-        DateTime StartDate = Convert.ToDateTime(finYearEndDt.Split(',')[0]);
-        string  changestartdate = StartDate.ToString("yyyy-MM-dd"); 
+        DateTime StartDate = Convert.ToDateTime(startAndPayinDates.Split(',')[0]);
 
         if (!IsPostBack)
         {
@@ -41,11 +40,10 @@ public partial class management_Remove_ExpiryProductsPLData : System.Web.UI.Page
              
             DateTime CurDt = oDBEngine.GetDate();      
             DateTime d1 = Convert.ToDateTime(CurDt.ToShortDateString());
-            string strEndDate = (System.Web.HttpContext.Current.Session["LastFinYear"]).ToString();
-            string finYearEnd = strEndDate;
-            string[] testDate = finYearEnd.Split('-');
-            string s = testDate[1].ToString().Trim();
-            int n = Convert.ToInt32(s); 
+            string finYear = System.Web.HttpContext.Current.Session["LastFinYear"].ToString();
+            string[] finYearParts = finYear.Split('-');
+            string endYear = finYearParts[1].Trim();
+            int n = Convert.ToInt32(endYear); 
 
             DateTime d2 = Convert.ToDateTime(System.Web.HttpContext.Current.Session["FinYearEnd"].ToString());
             if (d1 >= d2)
@@ -72,8 +70,7 @@ public partial class management_Remove_ExpiryProductsPLData : System.Web.UI.Page
     {
         string RetQuery = string.Empty;
         CombinedGroupByQuery = RetQuery;
-        System.Data.DataTable ExCompAddress = new System.Data.DataTable();
-        ExCompAddress = oDBEngine.GetCompanyDetail(Session["LastCompany"].ToString(), Session["UserSegID"].ToString());
+        System.Data.DataTable ExCompAddress = oDBEngine.GetCompanyDetail(Session["LastCompany"].ToString(), Session["UserSegID"].ToString());
 
         string AdrLine1 = ExCompAddress.Rows[0][4].ToString() + " - " + ExCompAddress.Rows[0][5].ToString();
         if (WhichCall == "CallAjax-Branch")
@@ -146,7 +143,7 @@ public partial class management_Remove_ExpiryProductsPLData : System.Web.UI.Page
 
     void System.Web.UI.ICallbackEventHandler.RaiseCallbackEvent(string eventArgument)
     {
-        string EventArg = eventArgument.ToString();
+        string EventArg = eventArgument;
         if (EventArg == "CallAjax-Client")
         {
             CallUserList(EventArg);
@@ -242,14 +239,15 @@ public partial class management_Remove_ExpiryProductsPLData : System.Web.UI.Page
 
     protected void btnhide_Click(object sender, EventArgs e)
     {
-        if (ddlGroup.SelectedItem.Value.ToString() == "1" && HiddenField_Group.Value.ToString().Trim() == "")
+        if (ddlGroup.SelectedItem.Value == "1" && HiddenField_Group.Value.Trim() == "")
+
         {
             BindGroup();
         }
     }
     protected System.Data.DataSet runProcedure()
     {
-        string segment = Session["LastSettNo"].ToString().Substring(0, 7);
+        string settNo = Session["LastSettNo"].ToString().Substring(0, 7);
         string settlementtype = Session["LastSettNo"].ToString().Substring(7, 1);
         string[] paramNames = new string[11];
         string[] paramValues = new string[11];
@@ -268,14 +266,14 @@ public partial class management_Remove_ExpiryProductsPLData : System.Web.UI.Page
         paramValues[3] = DtFrom.Date.ToString("yyyy-MM-dd");
         paramTypes[3] = "D";
         paramNames[4] = "SettNo";
-        paramValues[4] = segment;
+        paramValues[4] = settNo;
         paramTypes[4] = "I";
         paramNames[5] = "SettType";
         paramValues[5] = settlementtype;
         paramTypes[5] = "V";
         paramNames[6] = "GrpBy";
         //if group by= branch
-        if (ddlGroup.SelectedItem.Value.ToString() == "0")
+        if (ddlGroup.SelectedItem.Value == "0")
         {
             if (rdbranchclientAll.Checked || rdbranchclientSelected.Checked)
             {
@@ -283,7 +281,7 @@ public partial class management_Remove_ExpiryProductsPLData : System.Web.UI.Page
             }
         }
         //if group by= client
-        else if (ddlGroup.SelectedItem.Value.ToString() == "2")
+        else if (ddlGroup.SelectedItem.Value == "2")
         {
             if (rdbranchclientAll.Checked || rdbranchclientSelected.Checked)
             {
@@ -291,7 +289,7 @@ public partial class management_Remove_ExpiryProductsPLData : System.Web.UI.Page
             }
         }
         //if group by= group
-        else if (ddlGroup.SelectedItem.Value.ToString() == "1")
+        else if (ddlGroup.SelectedItem.Value == "1")
         {
             if (rdddlgrouptypeAll.Checked || rdddlgrouptypeSelected.Checked)
             {
@@ -300,37 +298,37 @@ public partial class management_Remove_ExpiryProductsPLData : System.Web.UI.Page
         }
         if (rdbranchclientExcepted.Checked || rdddlgrouptypeExcepted.Checked)
         {
-            if (ddlGroup.SelectedItem.Value.ToString() == "0")
+            if (ddlGroup.SelectedItem.Value == "0")
             {
                 paramValues[6] = "EXCEPTBRANCH";
             }
-            else if (ddlGroup.SelectedItem.Value.ToString() == "1")
+            else if (ddlGroup.SelectedItem.Value == "1")
             {
                 paramValues[6] = "EXCEPTGROUP";
             }
-            else if (ddlGroup.SelectedItem.Value.ToString() == "2")
+            else if (ddlGroup.SelectedItem.Value == "2")
             {
                 paramValues[6] = "EXCEPTCLIENT";
             }
         }
         paramTypes[6] = "V";
         paramNames[7] = "GrpByID";
-        if (HiddenField_Branch.Value.ToString() == "" && HiddenField_Group.Value.ToString() == "" && HiddenField_Client.Value.ToString() == "")
+        if (HiddenField_Branch.Value == "" && HiddenField_Group.Value == "" && HiddenField_Client.Value == "")
         { paramValues[7] = "All"; }
         else
         {
-            if (ddlGroup.SelectedItem.Value.ToString() == "0")
+            if (ddlGroup.SelectedItem.Value == "0")
             { paramValues[7] = HiddenField_Branch.Value; }
-            if (ddlGroup.SelectedItem.Value.ToString() == "1")
+            if (ddlGroup.SelectedItem.Value == "1")
             { paramValues[7] = HiddenField_Group.Value; }
-            if (ddlGroup.SelectedItem.Value.ToString() == "2")
+            if (ddlGroup.SelectedItem.Value == "2")
             { paramValues[7] = HiddenField_Client.Value.Replace("'", ""); }
         }
         paramTypes[7] = "V";
         paramNames[8] = "GrpType";
-        if (ddlGroup.SelectedItem.Value.ToString() == "1")
+        if (ddlGroup.SelectedItem.Value == "1")
         {
-            paramValues[8] = ddlgrouptype.SelectedItem.Text.ToString().Trim();
+            paramValues[8] = ddlgrouptype.SelectedItem.Text.Trim();
         }
         else
         { paramValues[8] = ""; }
@@ -352,8 +350,7 @@ public partial class management_Remove_ExpiryProductsPLData : System.Web.UI.Page
         string fileLoc = null;
         string downloadFileName = null;
 
-        System.Data.DataSet ds = new System.Data.DataSet();
-        ds = runProcedure();
+        System.Data.DataSet ds = runProcedure();
 
         if (!System.IO.Directory.Exists(Server.MapPath("../ExportFiles")))
         {
