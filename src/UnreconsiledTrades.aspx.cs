@@ -36,7 +36,7 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
             string[,] tdate = oDBEngine.GetFieldValue("Master_Settlements", "(cast(Settlements_StartDateTime as varchar)+','+cast(Settlements_FundsPayin as varchar)+','+cast(Settlements_EndDateTime as varchar))", "settlements_Number='" + Session["LastSettNo"].ToString().Substring(0, 7) + "' and settlements_TypeSuffix='" + Session["LastSettNo"].ToString().Substring(7, 1) + "' and Settlements_ExchangeSegmentID='" + HttpContext.Current.Session["ExchangeSegmentID"] + "'", 1);
             if (tdate[0, 0] != "n")
             {
-                string[] da = tdate[0, 0].ToString().Split(',');
+                string[] da = tdate[0, 0].Split(',');
 
                 dtFor.Value = Convert.ToDateTime(da[0]);
                 dtFor.MaxDate = Convert.ToDateTime(da[0]);
@@ -85,7 +85,7 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
     }
     void ICallbackEventHandler.RaiseCallbackEvent(string eventArgument)
     {
-        string split = eventArgument.ToString();
+        string split = eventArgument;
         string[] branch = split.Split('~');
         String[] branchscripts = branch[1].Split(',');
         string str = "";
@@ -155,28 +155,27 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
     }
     private void fn_Client()
     {
-        string tmp = null;
+        string clientIds = null;
         if (rdbClientALL.Checked == true)
         {
             if (ddlGroup.SelectedItem.Value == "1")
             {
                 if (rdddlgrouptypeAll.Checked == true)
                 {
-                    if (ddlgrouptype.SelectedItem.Value.ToString() != "0")
+                    if (ddlgrouptype.SelectedItem.Value != "0")
                     {
-                        DataTable dt = new DataTable();
-                        dt = oDBEngine.GetDataTable("tbl_master_contact", "cnt_internalID", " cnt_internalId like 'CL%' and cnt_internalid in(select grp_contactid from tbl_trans_group where  grp_groupmaster in(select gpm_id from tbl_master_groupmaster where gpm_type='" + ddlgrouptype.SelectedItem.Text.ToString().Replace("'", "''") + "'))");
+                        DataTable dt = oDBEngine.GetDataTable("tbl_master_contact", "cnt_internalID", " cnt_internalId like 'CL%' and cnt_internalid in(select grp_contactid from tbl_trans_group where  grp_groupmaster in(select gpm_id from tbl_master_groupmaster where gpm_type='" + ddlgrouptype.SelectedItem.Text.Replace("'", "''") + "'))");
                         if (dt.Rows.Count > 0)
                         {
                             for (int i = 0; i < dt.Rows.Count; i++)
                             {
-                                if (tmp == null)
+                                if (clientIds == null)
                                 {
-                                    tmp = "'" + dt.Rows[i][0].ToString() + "'";
+                                    clientIds = "'" + dt.Rows[i][0].ToString() + "'";
                                 }
                                 else
                                 {
-                                    tmp += ",'" + dt.Rows[i][0].ToString() + "'";
+                                    clientIds += ",'" + dt.Rows[i][0].ToString() + "'";
                                 }
                             }
                         }
@@ -184,19 +183,18 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
                 }
                 else
                 {
-                    DataTable dt = new DataTable();
-                    dt = oDBEngine.GetDataTable("tbl_master_contact", "cnt_internalID", " cnt_internalId like 'CL%' and cnt_internalid in(select grp_contactid from tbl_trans_group where grp_groupmaster in(" + SafeIdList(HiddenField_Group.Value.ToString().Trim()) + "))");
+                    DataTable dt = oDBEngine.GetDataTable("tbl_master_contact", "cnt_internalID", " cnt_internalId like 'CL%' and cnt_internalid in(select grp_contactid from tbl_trans_group where grp_groupmaster in(" + SafeIdList(HiddenField_Group.Value.Trim()) + "))");
                     if (dt.Rows.Count > 0)
                     {
                         for (int i = 0; i < dt.Rows.Count; i++)
                         {
-                            if (tmp == null)
+                            if (clientIds == null)
                             {
-                                tmp = "'" + dt.Rows[i][0].ToString() + "'";
+                                clientIds = "'" + dt.Rows[i][0].ToString() + "'";
                             }
                             else
                             {
-                                tmp += ",'" + dt.Rows[i][0].ToString() + "'";
+                                clientIds += ",'" + dt.Rows[i][0].ToString() + "'";
                             }
                         }
                     }
@@ -206,47 +204,45 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
             {
                 if (rdbranchAll.Checked == true)
                 {
-                    DataTable dt = new DataTable();
-                    dt = oDBEngine.GetDataTable("tbl_master_contact", "cnt_internalID", " cnt_internalId like 'CL%'  and cnt_branchid in(" + Session["userbranchHierarchy"].ToString() + ")");
+                    DataTable dt = oDBEngine.GetDataTable("tbl_master_contact", "cnt_internalID", " cnt_internalId like 'CL%'  and cnt_branchid in(" + Session["userbranchHierarchy"].ToString() + ")");
                     if (dt.Rows.Count > 0)
                     {
                         for (int i = 0; i < dt.Rows.Count; i++)
                         {
-                            if (tmp == null)
+                            if (clientIds == null)
                             {
-                                tmp = "'" + dt.Rows[i][0].ToString() + "'";
+                                clientIds = "'" + dt.Rows[i][0].ToString() + "'";
                             }
                             else
                             {
-                                tmp += ",'" + dt.Rows[i][0].ToString() + "'";
+                                clientIds += ",'" + dt.Rows[i][0].ToString() + "'";
                             }
                         }
                     }
                 }
                 else
                 {
-                    DataTable dt = new DataTable();
-                    dt = oDBEngine.GetDataTable("tbl_master_contact", "cnt_internalID", " cnt_internalId like 'CL%' and cnt_branchid in(" + SafeIdList(HiddenField_Branch.Value.ToString().Trim()) + ")");
+                    DataTable dt = oDBEngine.GetDataTable("tbl_master_contact", "cnt_internalID", " cnt_internalId like 'CL%' and cnt_branchid in(" + SafeIdList(HiddenField_Branch.Value.Trim()) + ")");
                     if (dt.Rows.Count > 0)
                     {
                         for (int i = 0; i < dt.Rows.Count; i++)
                         {
-                            if (tmp == null)
+                            if (clientIds == null)
                             {
-                                tmp = "'" + dt.Rows[i][0].ToString() + "'";
+                                clientIds = "'" + dt.Rows[i][0].ToString() + "'";
                             }
                             else
                             {
-                                tmp += ",'" + dt.Rows[i][0].ToString() + "'";
+                                clientIds += ",'" + dt.Rows[i][0].ToString() + "'";
                             }
                         }
                     }
                 }
             }
         }
-        if (tmp != null)
+        if (clientIds != null)
         {
-            HiddenField_Clients.Value = tmp;
+            HiddenField_Clients.Value = clientIds;
         }
     }
     private static string SafeIdList(string value)
@@ -280,7 +276,7 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
     }
     protected void btnhide_Click(object sender, EventArgs e)
     {
-        if (ddlGroup.SelectedItem.Value.ToString() == "1" && HiddenField_Group.Value.ToString().Trim() == "")
+        if (ddlGroup.SelectedItem.Value == "1" && HiddenField_Group.Value.Trim() == "")
         {
             BindGroup();
         }
@@ -295,18 +291,18 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
     #region Procedure
     private void procedure()
     {
-        string tmp = null;
+        string procedureName = null;
         using (SqlConnection con = new SqlConnection(ConfigurationManager.AppSettings["DBConnectionDefault"]))
         {
             if (HttpContext.Current.Session["ExchangeSegmentID"].ToString() == "1" || HttpContext.Current.Session["ExchangeSegmentID"].ToString() == "2" || HttpContext.Current.Session["ExchangeSegmentID"].ToString() == "4" || HttpContext.Current.Session["ExchangeSegmentID"].ToString() == "5" || HttpContext.Current.Session["ExchangeSegmentID"].ToString() == "19" || HttpContext.Current.Session["ExchangeSegmentID"].ToString() == "20")
             {
-                tmp = "[SP_UnreconsiledTradesNSE]";
+                procedureName = "[SP_UnreconsiledTradesNSE]";
             }
             else
             {
-                tmp = "[SP_UnreconsiledTradesCOMM]";
+                procedureName = "[SP_UnreconsiledTradesCOMM]";
             }
-            using (SqlCommand cmd = new SqlCommand(tmp, con))
+            using (SqlCommand cmd = new SqlCommand(procedureName, con))
             {
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddWithValue("@segment", Convert.ToInt32(Session["usersegid"].ToString()));
@@ -318,7 +314,7 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
                 cmd.Parameters.AddWithValue("@Type", ddlType.SelectedItem.Value);
                 if (rdbClientSelected.Checked == true || (ddlGroup.SelectedItem.Value == "1" ? rdddlgrouptypeSelected.Checked || ddlgrouptype.SelectedItem.Value != "0" : rdbranchSelected.Checked))
                 {
-                    cmd.Parameters.AddWithValue("@Client", HiddenField_Clients.Value.ToString().Trim());
+                    cmd.Parameters.AddWithValue("@Client", HiddenField_Clients.Value.Trim());
                 }
                 else
                 {
@@ -326,7 +322,7 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
                 }
                 if (rdScripSelected.Checked == true)
                 {
-                    cmd.Parameters.AddWithValue("@Instrument", HiddenField_Scrip.Value.ToString().Trim());
+                    cmd.Parameters.AddWithValue("@Instrument", HiddenField_Scrip.Value.Trim());
                 }
                 else
                 {
@@ -334,7 +330,7 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
                 }
                 if (rdbterminalidSelected.Checked == true)
                 {
-                    cmd.Parameters.AddWithValue("@Terminalid", HiddenField_TerminalId.Value.ToString().Trim()); 
+                    cmd.Parameters.AddWithValue("@Terminalid", HiddenField_TerminalId.Value.Trim()); 
                 }
                 else
                 {
@@ -342,7 +338,7 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
                 }
                 if (rdbctclidSelected.Checked == true)
                 {
-                    cmd.Parameters.AddWithValue("@CTCLID", HiddenField_CTCLId.Value.ToString().Trim());
+                    cmd.Parameters.AddWithValue("@CTCLID", HiddenField_CTCLId.Value.Trim());
                 }
                 else
                 {
@@ -392,14 +388,14 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
             pageindex = 0;
             ScriptManager.RegisterStartupScript(this, this.GetType(), "hideP", "Disable('P');", true);
         }
-        if (pageindex >= int.Parse(TotalPages.Value.ToString()))
+        if (pageindex >= int.Parse(TotalPages.Value))
         {
-            pageindex = int.Parse(TotalPages.Value.ToString()) - 1;
+            pageindex = int.Parse(TotalPages.Value) - 1;
             ScriptManager.RegisterStartupScript(this, this.GetType(), "hide", "Disable('N');", true);
         }
-        if (pageindex >= int.Parse(TotalPages.Value.ToString()) - 1)
+        if (pageindex >= int.Parse(TotalPages.Value) - 1)
         {
-            pageindex = int.Parse(TotalPages.Value.ToString()) - 1;
+            pageindex = int.Parse(TotalPages.Value) - 1;
             ScriptManager.RegisterStartupScript(this, this.GetType(), "hide", "Disable('N');", true);
         }
         grdtrades.PageIndex = pageindex;
@@ -408,16 +404,16 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
         grdtrades.DataSource = ds;
         grdtrades.DataBind();
         
-        string scriptName;
-        if (ddlType.SelectedItem.Value.ToString() == "1")
+        string heading;
+        if (ddlType.SelectedItem.Value == "1")
         {
-            scriptName = "Unprocessed Trades For :" + oconverter.ArrangeDate2(dtFor.Value.ToString());
+            heading = "Unprocessed Trades For :" + oconverter.ArrangeDate2(dtFor.Value.ToString());
         }
         else
         {
-            scriptName = "Unreconsiled Trades For :" + oconverter.ArrangeDate2(dtFor.Value.ToString());
+            heading = "Unreconsiled Trades For :" + oconverter.ArrangeDate2(dtFor.Value.ToString());
         }
-        ScriptManager.RegisterStartupScript(this, this.GetType(), "DISPLAY", "display('" + scriptName + "');", true);
+        ScriptManager.RegisterStartupScript(this, this.GetType(), "DISPLAY", "display('" + heading + "');", true);
 
     }
     protected void NavigationLink_Click(object sender, CommandEventArgs e)
@@ -428,16 +424,16 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
                 pageindex = 0;
                 break;
             case "Next":
-                pageindex = int.Parse(CurrentPage.Value.ToString()) + 1;
+                pageindex = int.Parse(CurrentPage.Value) + 1;
                 break;
             case "Prev":
-                 pageindex =int.Parse(CurrentPage.Value.ToString())  - 1;
+                 pageindex =int.Parse(CurrentPage.Value)  - 1;
                 break;
             case "Last":
-                pageindex = int.Parse(TotalPages.Value.ToString()) - 1;
+                pageindex = int.Parse(TotalPages.Value) - 1;
                 break;
             default:
-                pageindex = int.Parse(e.CommandName.ToString());
+                pageindex = int.Parse(e.CommandName);
                 break;
         }
         bindgrid();
@@ -493,9 +489,9 @@ public partial class management_UnreconsiledTrades : System.Web.UI.Page, System.
                 dt.Rows.Add(dr);
             }
             String rptHeaderName = "";
-            if (ddlType.SelectedValue.ToString() == "0")
+            if (ddlType.SelectedValue == "0")
                 rptHeaderName = "Unreconsiled Trades";
-            else if (ddlType.SelectedValue.ToString() == "1")
+            else if (ddlType.SelectedValue == "1")
                 rptHeaderName = "Unprocessed Trades";
             DataTable dtrptHeader = new DataTable();
             dtrptHeader.Columns.Add(new DataColumn("Header", typeof(string)));
