@@ -16,7 +16,7 @@ public partial class Management_CustodialTradeModification : System.Web.UI.Page,
 {
     #region Local Variable Declaration
  
-    DBEngine oDBEngine = new DBEngine(Convert.ToString(ConfigurationManager.AppSettings["DBConnectionDefault"]));
+    DBEngine oDBEngine = new DBEngine(ConfigurationManager.AppSettings["DBConnectionDefault"]);
     GenericMethod oGenericMethod = new GenericMethod();
     GenericStoreProcedure oGenericStoreProcedure;
     Converter oconverter = new Converter();
@@ -37,7 +37,7 @@ public partial class Management_CustodialTradeModification : System.Web.UI.Page,
             string[,] strSettDetails = oGenericMethod.GetFieldValue("Master_Settlements", "Settlements_StartDateTime", "settlements_Number='" + Session["LastSettNo"].ToString().Substring(0, 7) + "' and settlements_TypeSuffix='" + Session["LastSettNo"].ToString().Substring(7, 1) + "' and Settlements_ExchangeSegmentID='" + HttpContext.Current.Session["ExchangeSegmentID"] + "'  and settlements_finyear='" + Session["LastFinYear"].ToString().Trim() + "'", 1);
             if (strSettDetails[0, 0] != "n")
             {
-                string sdate = strSettDetails[0, 0].ToString();
+                string sdate = strSettDetails[0, 0];
                 string[] splitdate = sdate.Split(',');
                 dtFor.Value = Convert.ToDateTime(splitdate[0]);
             }
@@ -77,7 +77,7 @@ public partial class Management_CustodialTradeModification : System.Web.UI.Page,
             }
             else
             {
-                cmd.Parameters.AddWithValue("@ClientsID", HiddenField_Clients.Value.ToString().Trim());
+                cmd.Parameters.AddWithValue("@ClientsID", HiddenField_Clients.Value.Trim());
             }
 
             cmd.Parameters.AddWithValue("@segment", Convert.ToInt32(Session["usersegid"].ToString()));
@@ -90,7 +90,7 @@ public partial class Management_CustodialTradeModification : System.Web.UI.Page,
             }
             else
             {
-                cmd.Parameters.AddWithValue("@Instruments", HiddenField_ScripsExchange.Value.ToString().Trim());
+                cmd.Parameters.AddWithValue("@Instruments", HiddenField_ScripsExchange.Value.Trim());
             }
 
             if (rdbAllOrder.Checked == true)
@@ -99,7 +99,7 @@ public partial class Management_CustodialTradeModification : System.Web.UI.Page,
             }
             else
             {
-                cmd.Parameters.AddWithValue("@OrderNo", HiddenField_OrdernoCriteria.Value.ToString().Trim());
+                cmd.Parameters.AddWithValue("@OrderNo", HiddenField_OrdernoCriteria.Value.Trim());
             }
 
             if (rdbTerminalAll.Checked == true)
@@ -108,7 +108,7 @@ public partial class Management_CustodialTradeModification : System.Web.UI.Page,
             }
             else
             {
-                cmd.Parameters.AddWithValue("@Terminalid", HiddenField_TerminalIdCriteria.Value.ToString().Trim());
+                cmd.Parameters.AddWithValue("@Terminalid", HiddenField_TerminalIdCriteria.Value.Trim());
             }
 
             if (rdbCTCLALL.Checked == true)
@@ -117,7 +117,7 @@ public partial class Management_CustodialTradeModification : System.Web.UI.Page,
             }
             else
             {
-                cmd.Parameters.AddWithValue("@CTCLID", HiddenField_CTCLIdCriteria.Value.ToString().Trim());
+                cmd.Parameters.AddWithValue("@CTCLID", HiddenField_CTCLIdCriteria.Value.Trim());
             }
 
             cmd.Parameters.AddWithValue("@TIME", TIME);
@@ -159,7 +159,7 @@ public partial class Management_CustodialTradeModification : System.Web.UI.Page,
                 cmd.Parameters.AddWithValue("@actypeCli", HiddenField_CliCustomerucc.Value);
             }
 
-            if (mktprice.ToString().Trim() == "ExchangeTrades_UnitPrice BETWEEN '0.0000' AND '0.0000'")
+            if (mktprice.Trim() == "ExchangeTrades_UnitPrice BETWEEN '0.0000' AND '0.0000'")
             {
                 cmd.Parameters.AddWithValue("@mktprice", "ALL");
             }
@@ -324,10 +324,8 @@ public partial class Management_CustodialTradeModification : System.Web.UI.Page,
             if (checkbox == true)
             {
                 checkgrid = "check";
-                Label lblcustid = (Label)rw.FindControl("lblcustid");
                 Label lblexchid = (Label)rw.FindControl("lblexchid");
-                Label lblprdid = (Label)rw.FindControl("lblprdid");
-                ExchID = ExchID + lblexchid.Text.ToString().Trim() + ",";   
+                ExchID = ExchID + lblexchid.Text.Trim() + ",";   
             }
         }
         if (checkgrid != "check")
@@ -348,8 +346,7 @@ public partial class Management_CustodialTradeModification : System.Web.UI.Page,
 
         oGenericStoreProcedure = new GenericStoreProcedure();
 
-        DataSet dscount = new DataSet();
-        dscount = oGenericStoreProcedure.Procedure_DataSet(head, "GenericUpdate");
+        DataSet dscount = oGenericStoreProcedure.Procedure_DataSet(head, "GenericUpdate");
         if (dscount.Tables[0].Rows.Count > 0)
         {
             if (dscount.Tables[0].Rows[0][0].ToString() != "0")
@@ -383,7 +380,7 @@ public partial class Management_CustodialTradeModification : System.Web.UI.Page,
         {
             date();
             string[,] Exch_SegmentList = oGenericMethod.GetFieldValue("Tbl_Master_CompanyExchange", "Exch_SegmentID", "Exch_InternalID='" + Session["UserSegID"].ToString() + "'", 1);
-            if (Exch_SegmentList[0, 0].ToString().Trim() == "CM")
+            if (Exch_SegmentList[0, 0].Trim() == "CM")
             {
                 dtFor.Enabled = false;
             }
@@ -406,7 +403,7 @@ public partial class Management_CustodialTradeModification : System.Web.UI.Page,
 
     void System.Web.UI.ICallbackEventHandler.RaiseCallbackEvent(string eventArgument)
     {
-        string requestRecived = eventArgument.ToString();
+        string requestRecived = eventArgument;
 
         //Split query on '~'
         string[] qStringSplit = requestRecived.Split('~');
