@@ -35,7 +35,7 @@
         }
         protected void BtnSave_Click(object sender, EventArgs e)
         {
-            string EntrExprt = string.Empty;
+            string UploadPath = string.Empty;
             string path = string.Empty;
             oGenericMethod = new GenericMethod();
             oGenericStoreProcedure = new GenericStoreProcedure();
@@ -43,17 +43,13 @@
             try
             {
                 if (!OFDSelectFile.HasFile) return;
-                string strFileType = Path.GetExtension(OFDSelectFile.FileName).ToString().ToLower();
-                string FilePath = Path.GetFullPath(OFDSelectFile.PostedFile.FileName);
-                EntrExprt = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + Guid.NewGuid());
-                OFDSelectFile.PostedFile.SaveAs(EntrExprt);
+                UploadPath = Server.MapPath(ConfigurationManager.AppSettings["SaveCSV"].ToString() + Guid.NewGuid());
+                OFDSelectFile.PostedFile.SaveAs(UploadPath);
 
-                FileInfo file = new FileInfo(EntrExprt);
                 path = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], Guid.NewGuid().ToString());
-                FileInfo CopyfileN = new FileInfo(EntrExprt);
                 string[] strsql = new string[3];
 
-                System.IO.File.Copy(EntrExprt, path, true);
+                System.IO.File.Copy(UploadPath, path, true);
                 if (OFDSelectFile.HasFile)
                 {
                     oDBEngine = new DBEngine(ConfigurationManager.AppSettings["DBConnectionDefault"]);
@@ -63,11 +59,10 @@
                     if (Session["userid"] != null)
                     {
                         strsql[0] = "Module|" + (int)GenericStoreProcedure.ParamDBType.String + "|100|OBRETIXClosingRates|" + (int)GenericStoreProcedure.ParamType.Normal;
-                        strsql[1] = "FilePath|" + (int)GenericStoreProcedure.ParamDBType.String + "|250|" + path.ToString().Trim() + "|" + (int)GenericStoreProcedure.ParamType.Normal;
+                        strsql[1] = "FilePath|" + (int)GenericStoreProcedure.ParamDBType.String + "|250|" + path.Trim() + "|" + (int)GenericStoreProcedure.ParamType.Normal;
                         strsql[2] = "ModifyUser|" + (int)GenericStoreProcedure.ParamDBType.String + "|50|" + Session["userid"].ToString() + "|" + (int)GenericStoreProcedure.ParamType.Normal;
 
-                        DataSet ds = new DataSet();
-                        ds = oGenericStoreProcedure.Procedure_DataSet(strsql, "Import_OBRETIXClosingRates");
+                        DataSet ds = oGenericStoreProcedure.Procedure_DataSet(strsql, "Import_OBRETIXClosingRates");
                         ViewState["dataset"] = ds;
 
                         /********** Debugging Mode Start *********/
@@ -101,9 +96,9 @@
             }
             finally
             {
-                if (File.Exists(EntrExprt))
+                if (File.Exists(UploadPath))
                 {
-                    File.Delete(EntrExprt);
+                    File.Delete(UploadPath);
                 }
                 if (File.Exists(path))
                 {
