@@ -100,7 +100,7 @@ insert into Trans_ProductsPL (ProductsPL_CompanyID, ProductsPL_SegmentID, Produc
   ('COR0000001', 2, 'CL0000001', 203, 75, 900), ('COR0000001', 4, 'CL0000004', 301, 10, 4500),
   ('COR0000001', 4, 'CL0000005', 301, -10, -1200);
 
--- insurance commission slabs (payable); ids 1-15 are the J28 deletion cases, 16-17 receivable
+-- insurance commission slabs (payable); ids 1-15 are the deletion cases, 16-17 receivable
 insert into tbl_master_insurername values ('INS0000001', 'LIC of India');
 insert into tbl_master_products values ('PRD0000001', 'Jeevan Anand');
 insert into Master_InsCommissionSlab (InsCommissionSlab_Code, InsCommissionSlab_Type, InsCommissionSlab_SlabType,

@@ -232,9 +232,9 @@ public partial class management_ConsumerComp_general : System.Web.UI.Page, Syste
                 myConnection.Close();
 
                 string[,] KeyID = oDBEngine.GetFieldValue(" tbl_master_contact", " cnt_id", " cnt_internalId='" + KeyValue.Replace("'", "''") + "'", 1);
-                if (KeyID[0, 0].ToString() != "n")
+                if (KeyID[0, 0] != "n")
                 {
-                    Response.Redirect("ConsumerComp_general.aspx?id=" + KeyID[0, 0].ToString(), false);
+                    Response.Redirect("ConsumerComp_general.aspx?id=" + KeyID[0, 0], false);
                 }
             }
             catch

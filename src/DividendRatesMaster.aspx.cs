@@ -94,8 +94,6 @@ public partial class Management_DividendRatesMaster : System.Web.UI.Page, System
     protected void grid_RowDeleting(object sender, DevExpress.Web.Data.ASPxDataDeletingEventArgs e)
     {
 
-
-        DBEngine oDBEngine = new DBEngine(string.Empty);
         string Key = e.Keys[0].ToString();
         oDBEngine.DeleteValue("Trans_DividendRates", " DividendRates_ID='" + Key.Replace("'", "''") + "'");
         e.Cancel = true;

@@ -89,8 +89,8 @@ public partial class management_frm_insurancecommissionslab : System.Web.UI.Page
                     MaxAmount = BrokerageSlab.Rows[0]["InsCommissionSlab_MaxAmount"].ToString();
                 }
                 // Find the nearest lower amount band: the slab with the highest MaxAmount below
-                // the deleted one, with the same code, type and exact term range. Line 80 finds
-                // the nearest higher band the same way, ordered ascending.
+                // the deleted one, with the same code, type and exact term range. The next query
+                // finds the nearest higher band the same way, ordered ascending.
                 DataTable dt1 = oDBEngine.GetDataTable(" Master_InsCommissionSlab ", " top 1 InsCommissionSlab_ID,InsCommissionSlab_MaxAmount ", " InsCommissionSlab_MaxAmount< cast('" + MaxAmount + "' as money) and InsCommissionSlab_Code='" + Code.Trim() + "' and InsCommissionSlab_Type='" + Type.Trim() + "' and InsCommissionSlab_MinPPT=cast('" + MinPPT.Trim() + "' as tinyint) and InsCommissionSlab_MaxPPT=cast('" + MaxPPT.Trim() + "' as tinyint) ", " InsCommissionSlab_MaxAmount Desc ");
                 DataTable dt2 = oDBEngine.GetDataTable(" Master_InsCommissionSlab ", " top 1 InsCommissionSlab_ID,InsCommissionSlab_MaxAmount ", " InsCommissionSlab_MaxAmount> cast('" + MaxAmount + "' as money) and InsCommissionSlab_Code='" + Code.Trim() + "' and InsCommissionSlab_Type='" + Type.Trim() + "' and InsCommissionSlab_MinPPT=cast('" + MinPPT.Trim() + "' as tinyint) and InsCommissionSlab_MaxPPT=cast('" + MaxPPT.Trim() + "' as tinyint) ", " InsCommissionSlab_MaxAmount ");
                 if (dt1.Rows.Count > 0 && dt2.Rows.Count > 0)
