@@ -240,7 +240,6 @@ public partial class management_Remove_ExpiryProductsPLData : System.Web.UI.Page
     protected void btnhide_Click(object sender, EventArgs e)
     {
         if (ddlGroup.SelectedItem.Value == "1" && HiddenField_Group.Value.Trim() == "")
-
         {
             BindGroup();
         }
